@@ -525,7 +525,7 @@ namespace CALLAZA.EFAKTURY
             try
             {
                 string str = "";
-                if (base.CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(ref str))
+                if (base.CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(out str))
                 {
                     if (!this.CALLAZA_m_ValidateNastavenie())
                     {

@@ -90,7 +90,7 @@ namespace CALLAZA.Base.Record
 				{
 					if (CALLAZA_m_Command("UPDATE `@" + callaza_a_sTableName + "` SET " + callaza_l_sSet + " WHERE Code = @code", callaza_l_dParameters).ExecuteNonQuery() == 0)
 					{
-						CALLAZA_m_Command("SELECT Code FROM `@" + callaza_a_sTableName + "` WHERE Code = @code", callaza_l_dParameters).ExecuteScalar().ToString();
+						throw new Exception("@" + callaza_a_sTableName + " :: record " + callaza_a_sPrimaryKeyValue + " not found");
 					}
 				}
 				CALLAZA_p_RecordOnlyEstablished = false;
