@@ -7,7 +7,7 @@ using System.Xml;
 
 namespace SAPbouiCOM
 {
-    public class Application
+    public partial class Application
     {
         public Forms Forms = new Forms();
         public Menus Menus = new Menus();

@@ -202,7 +202,8 @@ namespace SAPbouiCOM
             Selected = true;
         }
         public void Close() { m_oApplication.m_CloseForm(this); }
-        public void Freeze(bool bFreeze) { }
+        public Dictionary<string, bool> m_dMenusEnabled = new Dictionary<string, bool>();
+        public void EnableMenu(string sMenuUID, bool bEnable) { m_dMenusEnabled[sMenuUID] = bEnable; }
     }
 
     public class Forms : IEnumerable

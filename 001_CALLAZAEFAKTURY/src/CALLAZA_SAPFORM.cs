@@ -14,8 +14,6 @@ using CALLAZA.Base;
 using CALLAZA.Base.Form;
 using CALLAZA.Base.AddOn;
 using CALLAZA.Base.Record;
-using DFefakturaUi01;
-using DFeMapperUI;
 
 
 namespace CALLAZA.EFAKTURY

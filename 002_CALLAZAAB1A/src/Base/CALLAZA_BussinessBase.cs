@@ -83,6 +83,41 @@ namespace CALLAZA.Base.Bussiness
 		{
 		}
 
+		/// <summary>
+		/// True when the add-on's licence from the host's licence service holds the module.
+		/// </summary>
+		public bool CALLAZA_m_IsPermittedModul(string callaza_a_sModul, bool callaza_a_bMessageBox, bool callaza_a_bStatusBar)
+		{
+			bool callaza_l_bReturn = CALLAZA.Base.LIC.CALLAZA_Licence.CALLAZA_m_IsPermitted(callaza_i_clsAddOn, callaza_a_sModul);
+			if (!callaza_l_bReturn && callaza_a_bMessageBox)
+			{
+				callaza_i_clsAddOn.CALLAZA_p_SboApplication.MessageBox(CALLAZA_Lang.CALLAZA_m_GetErrMsgBusiness(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, "CALLAZA_Licence", "CALLAZA_m_IsPermittedModul_01").Replace("%par1%", callaza_a_sModul), 1, "", "", "");
+			}
+			return callaza_l_bReturn;
+		}
+
+		/// <summary>
+		/// One setting of the add-on from its settings row (@PREFIX_NAS, column U_NAME).
+		/// </summary>
+		public string CALLAZA_m_GetNastaveniaAddonu(string callaza_a_sName)
+		{
+			DataTable callaza_l_dtSettings = CALLAZA_m_GetDataTable("SELECT * FROM `@" + callaza_i_clsAddOn.CALLAZA_p_GlobalTablePrefix + "_FNAS` LIMIT 1");
+			string callaza_l_sColumn = "U_" + callaza_a_sName;
+			return callaza_l_dtSettings.Rows.Count > 0 && callaza_l_dtSettings.Columns.Contains(callaza_l_sColumn) ? callaza_l_dtSettings.Rows[0][callaza_l_sColumn].ToString() : "";
+		}
+
+		public CALLAZA.Base.DataSupply.CALLAZA_DataSupply CALLAZA_m_GetDataSupply(string callaza_a_sSelect)
+		{
+			CALLAZA.Base.DataSupply.CALLAZA_DataSupply callaza_l_clsSupply = new CALLAZA.Base.DataSupply.CALLAZA_DataSupply(this, null);
+			callaza_l_clsSupply.CALLAZA_m_GetDataSupply(callaza_a_sSelect);
+			return callaza_l_clsSupply;
+		}
+
+		public void CALLAZA_m_SetItemValue(SAPbouiCOM.Form callaza_a_oForm, string callaza_a_sItemUID, string callaza_a_sValue)
+		{
+			((SAPbouiCOM.ItemSpecific)callaza_a_oForm.Items.Item(callaza_a_sItemUID).Specific).Value = callaza_a_sValue;
+		}
+
 		public int CALLAZA_m_ParseInt(string callaza_a_sValue)
 		{
 			int callaza_l_iResult;

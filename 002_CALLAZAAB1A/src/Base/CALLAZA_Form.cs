@@ -104,7 +104,12 @@ namespace CALLAZA.Base.Form
 
 		public void CALLAZA_m_SwitchToolBarIcons(bool callaza_a_bFind, bool callaza_a_bAdd, bool callaza_a_bFirst, bool callaza_a_bPrevious, bool callaza_a_bNext, bool callaza_a_bLast)
 		{
-			callaza_i_oSboForm.Title = callaza_i_oSboForm.Title;
+			callaza_i_oSboForm.EnableMenu("1281", callaza_a_bFind);
+			callaza_i_oSboForm.EnableMenu("1282", callaza_a_bAdd);
+			callaza_i_oSboForm.EnableMenu("1290", callaza_a_bFirst);
+			callaza_i_oSboForm.EnableMenu("1289", callaza_a_bPrevious);
+			callaza_i_oSboForm.EnableMenu("1288", callaza_a_bNext);
+			callaza_i_oSboForm.EnableMenu("1291", callaza_a_bLast);
 		}
 
 		public void CALLAZA_m_SwitchItemEnable(string callaza_a_sItemUID, bool callaza_a_bEnable)
