@@ -14,6 +14,7 @@ namespace CALLAZA.EFAKTURY
     using CALLAZA.Base.DataSupply;
     using CALLAZA.Base.Form;
     using CALLAZA.Base.Record;
+    using CALLAZA.AB1A;
     using SAPbobsCOM;
     using SAPbouiCOM;
     using System;

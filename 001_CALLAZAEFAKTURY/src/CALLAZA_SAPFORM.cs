@@ -14,6 +14,7 @@ using CALLAZA.Base;
 using CALLAZA.Base.Form;
 using CALLAZA.Base.AddOn;
 using CALLAZA.Base.Record;
+using CALLAZA.AB1A;
 
 
 namespace CALLAZA.EFAKTURY
