@@ -12,7 +12,6 @@ namespace SAPbouiCOM
         public Forms Forms = new Forms();
         public Menus Menus = new Menus();
         public TextReader In = Console.In;
-        public string Language = "ln_English";
         private int m_iFormCount;
 
         public event _IApplicationEvents_ItemEventEventHandler ItemEvent;
@@ -35,8 +34,6 @@ namespace SAPbouiCOM
             int iAnswer;
             return sAnswer != null && int.TryParse(sAnswer.Trim(), out iAnswer) ? iAnswer : iDefaultBtn;
         }
-
-        public void SetStatusBarMessage(string sText, int iLength, bool bError) { Console.WriteLine("status: " + sText); }
 
         public void ActivateMenuItem(string sMenuUID)
         {

@@ -51,31 +51,12 @@ namespace SAPbobsCOM
         }
     }
 
-    public class Field { public object Value; public string Name = ""; }
-
-    public class Fields
-    {
-        private readonly Recordset m_oRecordset;
-        internal Fields(Recordset oRecordset) { m_oRecordset = oRecordset; }
-        public int Count { get { return m_oRecordset.m_oTable.Columns.Count; } }
-        public Field Item(object oIndex)
-        {
-            DataColumn oColumn = oIndex is int ? m_oRecordset.m_oTable.Columns[(int)oIndex] : m_oRecordset.m_oTable.Columns[oIndex.ToString()];
-            return new Field { Name = oColumn.ColumnName, Value = m_oRecordset.m_oTable.Rows[m_oRecordset.m_iRow][oColumn] };
-        }
-    }
-
     public class Recordset
     {
         internal DataTable m_oTable = new DataTable();
-        internal int m_iRow;
         private readonly Company m_oCompany;
         public Recordset(Company oCompany) { m_oCompany = oCompany; }
-        public void DoQuery(string sSQL) { m_oTable = m_oCompany.m_Execute(sSQL); m_iRow = 0; }
-        public int RecordCount { get { return m_oTable.Rows.Count; } }
-        public bool EoF { get { return m_iRow >= m_oTable.Rows.Count; } }
-        public void MoveNext() { m_iRow++; }
-        public Fields Fields { get { return new Fields(this); } }
+        public void DoQuery(string sSQL) { m_oTable = m_oCompany.m_Execute(sSQL); }
         public DataTable m_GetTable() { return m_oTable; }
     }
 

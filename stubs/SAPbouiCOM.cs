@@ -139,9 +139,7 @@ namespace SAPbouiCOM
                 if (m_oItem.m_oUserDataSource != null) m_oItem.m_oUserDataSource.ValueEx = value; else m_oItem.m_sValue = value;
             }
         }
-        public string String { get { return Value; } set { Value = value; } }
         public bool Checked { get { return Value == ValOn; } set { Value = value ? ValOn : ValOff; } }
-        public ValidValue Selected { get { return ValidValues.Item(Value); } }
         public void Select(object oValue, BoSearchKey eKey)
         {
             if (eKey == BoSearchKey.psk_Index) Value = ValidValues.Item((int)oValue).Value;
@@ -195,7 +193,6 @@ namespace SAPbouiCOM
         public bool Visible = true, Selected;
         public Items Items = new Items();
         public DataSources DataSources = new DataSources();
-        public int Type { get { int i; return int.TryParse(TypeEx, out i) ? i : 0; } }
         public void Select()
         {
             foreach (Form oForm in m_oApplication.Forms) oForm.Selected = false;
