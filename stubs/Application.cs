@@ -137,6 +137,7 @@ namespace SAPbouiCOM
         private void m_Command(string sCommand, string sArg, string sValue)
         {
             Form oForm = Forms.ActiveForm;
+            if (oForm == null && sCommand != "" && sCommand != "menu" && sCommand != "open" && sCommand != "show") throw new Exception("no window");
             switch (sCommand)
             {
                 case "": break;

@@ -419,6 +419,10 @@ namespace CALLAZA.EFAKTURY
                         this.CALLAZA_m_SetFile();
                         break;
 
+                    case "CALLAZA_BIMPDP":
+                        this.CALLAZA_m_GetFolder();
+                        break;
+
                     default:
                         break;
                 }

@@ -113,8 +113,19 @@ namespace CALLAZA.Base.Bussiness
 			return callaza_l_clsSupply;
 		}
 
+		/// <summary>
+		/// Sets the item's value as the user would: in a window of the add-on the item counts as
+		/// changed and the window goes from OK to update mode.
+		/// </summary>
 		public void CALLAZA_m_SetItemValue(SAPbouiCOM.Form callaza_a_oForm, string callaza_a_sItemUID, string callaza_a_sValue)
 		{
+			foreach (CALLAZA.Base.Form.CALLAZA_Form callaza_l_clsForm in ((CALLAZA.CALLAZA_AddOn)callaza_i_clsAddOn).CALLAZA_p_Forms)
+			{
+				if (callaza_l_clsForm.CALLAZA_p_SboForm != callaza_a_oForm) continue;
+				callaza_l_clsForm.CALLAZA_p_Items[callaza_a_sItemUID].CALLAZA_p_Value = callaza_a_sValue;
+				callaza_l_clsForm.CALLAZA_m_ModeUpdate();
+				return;
+			}
 			((SAPbouiCOM.ItemSpecific)callaza_a_oForm.Items.Item(callaza_a_sItemUID).Specific).Value = callaza_a_sValue;
 		}
 

@@ -28,7 +28,11 @@ namespace CALLAZA.Base.Form
 		public string CALLAZA_p_Value
 		{
 			get { return ((ItemSpecific)callaza_i_oSboItem.Specific).Value ?? ""; }
-			set { ((ItemSpecific)callaza_i_oSboItem.Specific).Value = value ?? ""; }
+			set
+			{
+				if (CALLAZA_p_Value != (value ?? "")) CALLAZA_p_ValueChanged = true;
+				((ItemSpecific)callaza_i_oSboItem.Specific).Value = value ?? "";
+			}
 		}
 
 		/// <summary>Value trimmed of the padding that database columns may add.</summary>
