@@ -11,7 +11,7 @@ namespace CALLAZA.Base.Bussiness
 	/// Base business class: SQL sources, SQL commands, stored procedures and crypting on the
 	/// company database of the add-on.
 	/// </summary>
-	public class CALLAZA_Bussiness
+	public abstract class CALLAZA_Bussiness
 	{
 		private CALLAZA.Base.AddOn.CALLAZA_AddOn callaza_i_clsAddOn;
 		private CALLAZA_Crypting callaza_i_clsGlobalCrypting;
@@ -79,9 +79,7 @@ namespace CALLAZA.Base.Bussiness
 			return false;
 		}
 
-		public virtual void CALLAZA_m_ReadStandardMessages()
-		{
-		}
+		public abstract void CALLAZA_m_ReadStandardMessages();
 
 		/// <summary>
 		/// True when the add-on's licence from the host's licence service holds the module.
