@@ -11,6 +11,7 @@ namespace SAPbouiCOM
     {
         public Forms Forms = new Forms();
         public Menus Menus = new Menus();
+        public Company Company = new Company();
         public TextReader In = Console.In;
         private int m_iFormCount;
 

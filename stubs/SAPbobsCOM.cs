@@ -62,7 +62,7 @@ namespace SAPbobsCOM
 
     public class AdminInfo
     {
-        public string CompanyName = "", Address = "", AccountSegmentsSeparator = "";
+        public string CompanyName = "", Address = "", AccountSegmentsSeparator = "", FederalTaxID = "";
         public BoYesNoEnum DisplayCurrencyontheRight;
     }
 
@@ -74,10 +74,10 @@ namespace SAPbobsCOM
         /// <summary>Reads the company row (host table OADM).</summary>
         public AdminInfo GetAdminInfo()
         {
-            DataTable oTable = m_oCompany.m_Execute("SELECT CompnyName, CompnyAddr, SgmntSep, CurOnRight FROM OADM LIMIT 1");
+            DataTable oTable = m_oCompany.m_Execute("SELECT CompnyName, CompnyAddr, SgmntSep, CurOnRight, TaxIdNum FROM OADM LIMIT 1");
             if (oTable.Rows.Count == 0) throw new Exception("No company data");
             DataRow oRow = oTable.Rows[0];
-            return new AdminInfo { CompanyName = oRow[0].ToString(), Address = oRow[1].ToString(), AccountSegmentsSeparator = oRow[2].ToString(), DisplayCurrencyontheRight = oRow[3].ToString() == "Y" ? BoYesNoEnum.tYES : BoYesNoEnum.tNO };
+            return new AdminInfo { CompanyName = oRow[0].ToString(), Address = oRow[1].ToString(), AccountSegmentsSeparator = oRow[2].ToString(), DisplayCurrencyontheRight = oRow[3].ToString() == "Y" ? BoYesNoEnum.tYES : BoYesNoEnum.tNO, FederalTaxID = oRow[4].ToString() };
         }
 
         public object GetBusinessService(ServiceTypes eType) { return new ElectronicFileFormatsService(m_oCompany); }

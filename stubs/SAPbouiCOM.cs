@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 
 namespace SAPbouiCOM
 {
@@ -20,6 +21,27 @@ namespace SAPbouiCOM
         public BoEventTypes EventType;
         public bool BeforeAction, ItemChanged;
         public int FormMode;
+    }
+
+    /// <summary>The running host's numbers, read from host.ini beside the stand-in.</summary>
+    public class Company
+    {
+        public string InstallationId = "", SystemId = "", HardwareKey = "";
+
+        public Company()
+        {
+            foreach (string sLine in File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "host.ini")))
+            {
+                string[] stParts = sLine.Split(new[] { '=' }, 2);
+                if (stParts.Length < 2) continue;
+                switch (stParts[0].Trim())
+                {
+                    case "InstallationId": InstallationId = stParts[1].Trim(); break;
+                    case "SystemId": SystemId = stParts[1].Trim(); break;
+                    case "HardwareKey": HardwareKey = stParts[1].Trim(); break;
+                }
+            }
+        }
     }
 
     public class ContextMenuInfo

@@ -107,11 +107,11 @@ namespace CALLAZA.Tests
 			callaza_l_oSink.Stop();
 			Assert.Contains("Subject: CALLAZA e-Faktury_upgrade_Demo Company", callaza_l_sMail);
 			Assert.Contains("companyname=Demo Company", callaza_l_sMail);
+			Assert.Contains("companyid=12345678", callaza_l_sMail);
 
 			CALLAZA_TestHost.CALLAZA_m_Run("menu CALLAZA_FDEFNAS\npress 1\n");
-			CALLAZA_TestHost.CALLAZA_p_AddOn.CALLAZA_p_SBOInstallationNumber = "0020000001";
 			CALLAZA_TestHost.CALLAZA_p_AddOn.CALLAZA_p_Bussiness.m_UpdateXXNASSBOlicence();
-			Assert.Equal("0020000001", CALLAZA_TestHost.CALLAZA_m_Sql("SELECT U_CALLAZA_SBOCI FROM `@CALLAZA_FNAS`").Rows[0][0]);
+			Assert.Equal(new object[] { "0020000001", "000000000031234567", "D1234567890" }, CALLAZA_TestHost.CALLAZA_m_Sql("SELECT U_CALLAZA_SBOCI, U_CALLAZA_SBOCS, U_CALLAZA_SBOHW FROM `@CALLAZA_FNAS`").Rows[0].ItemArray);
 		}
 
 		/// <summary>Answers one SMTP session and returns what the client sent.</summary>

@@ -62,6 +62,10 @@ namespace CALLAZA.EFAKTURY
             callaza_l_clsAddOn.CALLAZA_p_AddOnVersion = "1.0";
             callaza_l_clsAddOn.CALLAZA_p_GlobalTablePrefix = "CALLAZA";
             callaza_l_clsAddOn.CALLAZA_p_CompanyName = callaza_l_oCompany.CompanyName;
+            callaza_l_clsAddOn.CALLAZA_p_CompanyICO = callaza_l_oCompany.GetCompanyService().GetAdminInfo().FederalTaxID;
+            callaza_l_clsAddOn.CALLAZA_p_SBOInstallationNumber = callaza_a_oApplication.Company.InstallationId;
+            callaza_l_clsAddOn.CALLAZA_p_SBOSystemNumber = callaza_a_oApplication.Company.SystemId;
+            callaza_l_clsAddOn.CALLAZA_p_SBOHardwareKeyNumber = callaza_a_oApplication.Company.HardwareKey;
             callaza_l_clsAddOn.CALLAZA_p_DataDirectoryPath = callaza_l_sDataPath;
             CALLAZA_Lang.CALLAZA_m_Load(Path.Combine(callaza_l_sDataPath, "texts.txt"));
 
