@@ -2,7 +2,9 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Net;
+using System.Net.Security;
 using System.Net.Sockets;
+using System.Security.Cryptography.X509Certificates;
 using System.Threading;
 using Xunit;
 
@@ -102,9 +104,13 @@ namespace CALLAZA.Tests
 			string callaza_l_sMail = "";
 			Thread callaza_l_oThread = new Thread(() => callaza_l_sMail = CALLAZA_m_Receive(callaza_l_oSink));
 			callaza_l_oThread.Start();
+			// The sink's own certificate, made by tests/run.sh, is the one trusted.
+			ServicePointManager.ServerCertificateValidationCallback = (callaza_a_oSender, callaza_a_oCert, callaza_a_oChain, callaza_a_eErrors) => callaza_a_oCert.GetCertHashString() == CALLAZA_m_SinkCertificate().GetCertHashString();
 			callaza_l_clsBussiness.m_SendUpgradeMail(callaza_l_sBody);
 			callaza_l_oThread.Join(10000);
 			callaza_l_oSink.Stop();
+			ServicePointManager.ServerCertificateValidationCallback = null;
+			Assert.Contains("STARTTLS\n", callaza_l_sMail);
 			Assert.Contains("Subject: CALLAZA e-Faktury_upgrade_Demo Company", callaza_l_sMail);
 			Assert.Contains("companyname=Demo Company", callaza_l_sMail);
 			Assert.Contains("companyid=12345678", callaza_l_sMail);
@@ -114,13 +120,19 @@ namespace CALLAZA.Tests
 			Assert.Equal(new object[] { "0020000001", "000000000031234567", "D1234567890" }, CALLAZA_TestHost.CALLAZA_m_Sql("SELECT U_CALLAZA_SBOCI, U_CALLAZA_SBOCS, U_CALLAZA_SBOHW FROM `@CALLAZA_FNAS`").Rows[0].ItemArray);
 		}
 
-		/// <summary>Answers one SMTP session and returns what the client sent.</summary>
+		private static X509Certificate2 CALLAZA_m_SinkCertificate()
+		{
+			return new X509Certificate2(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "sink.pfx"), "");
+		}
+
+		/// <summary>Answers one SMTP session, offering STARTTLS, and returns what the client sent.</summary>
 		private static string CALLAZA_m_Receive(TcpListener callaza_a_oSink)
 		{
 			using (TcpClient callaza_l_oClient = callaza_a_oSink.AcceptTcpClient())
-			using (StreamReader callaza_l_oReader = new StreamReader(callaza_l_oClient.GetStream()))
-			using (StreamWriter callaza_l_oWriter = new StreamWriter(callaza_l_oClient.GetStream()) { AutoFlush = true, NewLine = "\r\n" })
 			{
+				Stream callaza_l_oStream = callaza_l_oClient.GetStream();
+				StreamReader callaza_l_oReader = new StreamReader(callaza_l_oStream);
+				StreamWriter callaza_l_oWriter = new StreamWriter(callaza_l_oStream) { AutoFlush = true, NewLine = "\r\n" };
 				string callaza_l_sAll = "", callaza_l_sLine;
 				bool callaza_l_bData = false;
 				callaza_l_oWriter.WriteLine("220 sink");
@@ -128,7 +140,16 @@ namespace CALLAZA.Tests
 				{
 					callaza_l_sAll += callaza_l_sLine + "\n";
 					if (callaza_l_bData) { if (callaza_l_sLine == ".") { callaza_l_bData = false; callaza_l_oWriter.WriteLine("250 ok"); } continue; }
-					if (callaza_l_sLine.StartsWith("DATA")) { callaza_l_bData = true; callaza_l_oWriter.WriteLine("354 go"); }
+					if (callaza_l_sLine.StartsWith("EHLO")) { callaza_l_oWriter.WriteLine("250-sink"); callaza_l_oWriter.WriteLine("250 STARTTLS"); }
+					else if (callaza_l_sLine.StartsWith("STARTTLS"))
+					{
+						callaza_l_oWriter.WriteLine("220 go");
+						SslStream callaza_l_oSsl = new SslStream(callaza_l_oStream);
+						callaza_l_oSsl.AuthenticateAsServer(CALLAZA_m_SinkCertificate());
+						callaza_l_oReader = new StreamReader(callaza_l_oSsl);
+						callaza_l_oWriter = new StreamWriter(callaza_l_oSsl) { AutoFlush = true, NewLine = "\r\n" };
+					}
+					else if (callaza_l_sLine.StartsWith("DATA")) { callaza_l_bData = true; callaza_l_oWriter.WriteLine("354 go"); }
 					else if (callaza_l_sLine.StartsWith("QUIT")) { callaza_l_oWriter.WriteLine("221 bye"); break; }
 					else callaza_l_oWriter.WriteLine("250 ok");
 				}

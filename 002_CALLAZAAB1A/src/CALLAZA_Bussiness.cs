@@ -796,7 +796,7 @@ namespace CALLAZA.AB1A
 				callaza_l_clsMail.CALLAZA_p_Body = a_sBody;
 				callaza_l_clsMail.CALLAZA_p_Host = "mail.vendor.example";
 				callaza_l_clsMail.CALLAZA_p_Port = 25;
-				callaza_l_clsMail.CALLAZA_p_EnableSsl = false;
+				callaza_l_clsMail.CALLAZA_p_EnableSsl = true;
 				callaza_l_clsMail.CALLAZA_p_UseDefaultCredentials = false;
 				callaza_l_clsMail.CALLAZA_p_User = "mailuser";
 				callaza_l_clsMail.CALLAZA_p_Password = CALLAZA_p_GlobalCrypting.CALLAZA_m_DecryptDataG("G", "<ENCRYPTED_MAIL_PASSWORD>");
