@@ -34,7 +34,7 @@ namespace CALLAZA.Tests
 		[Fact]
 		public void Save_WritesChangedItemsEncryptsLoginsAndReloads()
 		{
-			string callaza_l_sOut = CALLAZA_TestHost.CALLAZA_m_Run(callaza_c_sOpen + "press CALLAZA_HCRIP\nset CALLAZA_EHMAP secret\npress 1\nclose\n" + callaza_c_sOpen + "show\n");
+			string callaza_l_sOut = CALLAZA_TestHost.CALLAZA_m_Run(callaza_c_sOpen + "press CALLAZA_HCRIP\nset CALLAZA_EHMAP secret\npress 1\nset CALLAZA_EORSR x1\npress 1\nclose\n" + callaza_c_sOpen + "show\n");
 			DataRow callaza_l_oRow = CALLAZA_TestHost.CALLAZA_m_Sql("SELECT * FROM `@CALLAZA_FNAS`").Rows[0];
 			Assert.Equal("CALLAZA_TEST", callaza_l_oRow["U_CALLAZA_DBN"]);
 			Assert.Equal("Y", callaza_l_oRow["U_CALLAZA_CRIP"]);

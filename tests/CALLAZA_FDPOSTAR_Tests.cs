@@ -12,7 +12,7 @@ namespace CALLAZA.Tests
 		[Fact]
 		public void Mailbox_OpensCreatesSavesEncryptedAndShowsIt()
 		{
-			string callaza_l_sOut = CALLAZA_TestHost.CALLAZA_m_Run(callaza_c_sSaved + "select CALLAZA_CIPO E0000000001\nselect CALLAZA_CIPP E0000000002\npress 1\npress CALLAZA_BIPO\nshow\nset CALLAZA_EUSR joe\nset CALLAZA_EPWD pw1\npress 1\nclose\npress CALLAZA_BIPO\nshow\n");
+			string callaza_l_sOut = CALLAZA_TestHost.CALLAZA_m_Run(callaza_c_sSaved + "select CALLAZA_CIPO E0000000001\nselect CALLAZA_CIPP E0000000002\npress 1\npress CALLAZA_BIPO\nshow\nset CALLAZA_EUSR jo\nset CALLAZA_EPWD pw1\npress 1\nset CALLAZA_EUSR joe\npress 1\nclose\npress CALLAZA_BIPO\nshow\n");
 			Assert.Contains("CALLAZA_ENAZP=Company mailbox", callaza_l_sOut);
 			Assert.Contains("CALLAZA_ETOK=O", callaza_l_sOut);
 			Assert.Contains("CALLAZA_EPWD=pw1", callaza_l_sOut);

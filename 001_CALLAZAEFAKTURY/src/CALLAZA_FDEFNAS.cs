@@ -632,6 +632,13 @@ namespace CALLAZA.EFAKTURY
                     // what the database now holds.
                     base.CALLAZA_p_FormDataSupply.CALLAZA_m_RefreshDataSupply();
                     base.CALLAZA_p_FormDataSupply.CALLAZA_m_RefreshItemsValues(0);
+                    // The reloaded logins are decrypted for display as on load, so the next save
+                    // does not encrypt the stored ciphertext again.
+                    if (base.CALLAZA_p_Items["CALLAZA_HCRIP"].CALLAZA_p_ValueConverted == "Y")
+                    {
+                        base.CALLAZA_p_Items["CALLAZA_EHMAP"].CALLAZA_p_ValueConverted = this.CALLAZA_p_Bussiness.CALLAZA_p_GlobalCrypting.CALLAZA_m_DecryptDataG("G", base.CALLAZA_p_Items["CALLAZA_EHMAP"].CALLAZA_p_ValueConverted);
+                        base.CALLAZA_p_Items["CALLAZA_EHEDS"].CALLAZA_p_ValueConverted = this.CALLAZA_p_Bussiness.CALLAZA_p_GlobalCrypting.CALLAZA_m_DecryptDataG("G", base.CALLAZA_p_Items["CALLAZA_EHEDS"].CALLAZA_p_ValueConverted);
+                    }
                     this.CALLAZA_p_AddOn.CALLAZA_p_RezimSpracovania = this.CALLAZA_p_Bussiness.CALLAZA_m_GetNastaveniaAddonu("RezimSpracovania");
                 }
                 else

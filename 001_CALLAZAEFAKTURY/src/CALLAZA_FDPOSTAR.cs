@@ -465,6 +465,10 @@ namespace CALLAZA.EFAKTURY
                     // The data supply and items are reloaded whether the update succeeded or not.
                     CALLAZA_p_FormDataSupply.CALLAZA_m_RefreshDataSupply();
                     CALLAZA_p_FormDataSupply.CALLAZA_m_RefreshItemsValues();
+                    // The reloaded password is decrypted for display as on load, so the next save
+                    // does not encrypt the stored ciphertext again.
+                    heslo = CALLAZA_p_Items["CALLAZA_EPWD"].CALLAZA_p_ValueConverted;
+                    if (CALLAZA_p_Items["CALLAZA_HSIFR"].CALLAZA_p_ValueConverted == "Y" && heslo != "") CALLAZA_p_Items["CALLAZA_EPWD"].CALLAZA_p_ValueConverted = CALLAZA_p_Bussiness.CALLAZA_p_GlobalCrypting.CALLAZA_m_DecryptDataG("G", heslo);
                 }
 				else // Mandatory Items are empty , show message to user
 				{
