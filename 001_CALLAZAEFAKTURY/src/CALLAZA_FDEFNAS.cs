@@ -259,8 +259,7 @@ namespace CALLAZA.EFAKTURY
         /// <summary>
         /// Handles button presses before SAP acts on them. For "1", a mode-2 save is done by
         /// CALLAZA_m_AktualizujNastavenie and the event is cancelled. The other cases open related
-        /// windows. Exceptions are swallowed, so BubbleEvent keeps whatever value was set before
-        /// the failure.
+        /// windows. An exception is shown in a message box and cancels the event.
         /// </summary>
         protected override void CALLAZA_m_ITEM_PRESSED_BeforeActionTRUE(ref ItemEvent pVal, out bool BubbleEvent)
         {
@@ -346,8 +345,10 @@ namespace CALLAZA.EFAKTURY
                         break;
                 }
             }
-            catch
+            catch (Exception exception)
             {
+                BubbleEvent = false;
+                base.CALLAZA_p_SboApplication.MessageBox(base.CALLAZA_p_FormName + ".CALLAZA_m_ITEM_PRESSED_BeforeActionTRUE :: " + exception.Message, 1, this.CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
             }
             if (BubbleEvent)
             {
