@@ -1343,6 +1343,7 @@ namespace CALLAZA.EFAKTURY
             try
             {
                 this.callaza_i_bThread = true;
+                string itemUID = this.callaza_i_sItemUID;
                 str = this.CALLAZA_p_AddOn.CALLAZA_m_OpenFileDialog(this.CALLAZA_p_AddOn.CALLAZA_p_TemplatesDirectoryPath, CALLAZA_Lang.CALLAZA_m_GetErrMsgBusiness(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "FileDialog", "CALLAZA_m_ThreadSetFile_01") + ".SPP", "SPP");
                 if (str.Length > 0)
                 {
@@ -1350,7 +1351,7 @@ namespace CALLAZA.EFAKTURY
                     // A name without a dot makes LastIndexOf return -1, so Substring throws. That
                     // error ends in the message box below.
                     str = str.Substring(0, str.LastIndexOf('.'));
-                    this.CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(base.CALLAZA_p_SboForm, this.callaza_i_sItemUID.Replace("CALLAZA_B", "CALLAZA_E"), str);
+                    this.CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(base.CALLAZA_p_SboForm, itemUID.Replace("CALLAZA_B", "CALLAZA_E"), str);
                 }
             }
             catch (Exception exception)
@@ -1365,7 +1366,7 @@ namespace CALLAZA.EFAKTURY
 
         /// <summary>
         /// Shows a folder dialog titled with the caption of the label that matches the pressed
-        /// button, then writes the returned string into the matching edit box. For example,
+        /// button, then writes a non-empty result into the matching edit box. For example,
         /// CALLAZA_BLOGP1 uses CALLAZA_LLOGP1 as title and fills CALLAZA_ELOGP1. Errors are shown
         /// in a message box, and finally clears callaza_i_bThread so the form can close again.
         /// </summary>
@@ -1374,8 +1375,12 @@ namespace CALLAZA.EFAKTURY
             try
             {
                 this.callaza_i_bThread = true;
-                string str = this.CALLAZA_p_AddOn.CALLAZA_m_FolderBrowserDialog(Environment.SpecialFolder.Desktop, base.CALLAZA_p_Items[this.callaza_i_sItemUID.Replace("CALLAZA_B", "CALLAZA_L")].CALLAZA_p_SboStaticText.Caption);
-                this.CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(base.CALLAZA_p_SboForm, this.callaza_i_sItemUID.Replace("CALLAZA_B", "CALLAZA_E"), str);
+                string itemUID = this.callaza_i_sItemUID;
+                string str = this.CALLAZA_p_AddOn.CALLAZA_m_FolderBrowserDialog(Environment.SpecialFolder.Desktop, base.CALLAZA_p_Items[itemUID.Replace("CALLAZA_B", "CALLAZA_L")].CALLAZA_p_SboStaticText.Caption);
+                if (str != "")
+                {
+                    this.CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(base.CALLAZA_p_SboForm, itemUID.Replace("CALLAZA_B", "CALLAZA_E"), str);
+                }
             }
             catch (Exception exception)
             {
