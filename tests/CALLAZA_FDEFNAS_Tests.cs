@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using System.IO;
 using Xunit;
 
 namespace CALLAZA.Tests
@@ -55,21 +54,9 @@ namespace CALLAZA.Tests
 			// The table goes away while the window is open: the save's failure is shown and the
 			// window stays in update mode.
 			CALLAZA_TestHost.CALLAZA_m_Run(callaza_c_sOpen);
-			SAPbouiCOM.Application callaza_l_oApplication = CALLAZA_TestHost.CALLAZA_p_AddOn.CALLAZA_p_SboApplication;
-			StringWriter callaza_l_oOut = new StringWriter();
-			Console.SetOut(callaza_l_oOut);
-			CALLAZA_TestHost.CALLAZA_m_Sql("RENAME TABLE `@CALLAZA_FNAS` TO `@CALLAZA_FNASX`");
-			try
-			{
-				callaza_l_oApplication.In = new StringReader("press 1\n1\n1\nshow\n");
-				callaza_l_oApplication.Run();
-			}
-			finally
-			{
-				CALLAZA_TestHost.CALLAZA_m_Sql("RENAME TABLE `@CALLAZA_FNASX` TO `@CALLAZA_FNAS`");
-			}
-			Assert.Contains("message: CALLAZA_FDEFNAS.CALLAZA_m_ITEM_PRESSED_BeforeActionTRUE :: ", callaza_l_oOut.ToString());
-			Assert.Contains("mode=fm_UPDATE_MODE", callaza_l_oOut.ToString());
+			callaza_l_sOut = CALLAZA_TestHost.CALLAZA_m_RunWithoutTable("@CALLAZA_FNAS", "press 1\n1\n1\nshow\n");
+			Assert.Contains("message: CALLAZA_FDEFNAS.CALLAZA_m_ITEM_PRESSED_BeforeActionTRUE :: ", callaza_l_sOut);
+			Assert.Contains("mode=fm_UPDATE_MODE", callaza_l_sOut);
 		}
 
 		[Fact]

@@ -24,7 +24,7 @@ namespace CALLAZA.Tests
 		}
 
 		[Fact]
-		public void Mailbox_RefusesEmptyComboUpdateModeAndLongPassword()
+		public void Mailbox_RefusesEmptyComboUpdateModeLongPasswordAndShowsAFailedSave()
 		{
 			string callaza_l_sOut = CALLAZA_TestHost.CALLAZA_m_Run(callaza_c_sSaved + "press CALLAZA_BIPP\n1\nselect CALLAZA_CIPP E0000000002\npress CALLAZA_BIPP\n1\nselect CALLAZA_CIPO E0000000001\npress 1\npress CALLAZA_BIPP\nset CALLAZA_EUSR joe\nset CALLAZA_EPWD " + new string('x', 80) + "\npress 1\n1\n");
 			Assert.Contains("message: Select a value in \"Mailbox for receiving\" first.", callaza_l_sOut);
@@ -33,6 +33,12 @@ namespace CALLAZA.Tests
 			DataRow callaza_l_oRow = CALLAZA_TestHost.CALLAZA_m_Sql("SELECT * FROM `@CALLAZA_FPOSTAR`").Rows[0];
 			Assert.Equal("P", callaza_l_oRow["U_CALLAZA_TOK"]);
 			Assert.Equal(DBNull.Value, callaza_l_oRow["U_CALLAZA_PWD"]);
+
+			// The table goes away while the window is open: the save's failure is shown and the
+			// window stays in update mode.
+			callaza_l_sOut = CALLAZA_TestHost.CALLAZA_m_RunWithoutTable("@CALLAZA_FPOSTAR", "set CALLAZA_EUSR ann\npress 1\n1\n1\nshow\n");
+			Assert.Contains("message: CALLAZA_FDPOSTAR.CALLAZA_m_ITEM_PRESSED_BeforeActionTRUE :: ", callaza_l_sOut);
+			Assert.Contains("mode=fm_UPDATE_MODE", callaza_l_sOut);
 		}
 
 		[Fact]

@@ -35,6 +35,24 @@ namespace CALLAZA.Tests
 			return callaza_l_oWriter.ToString();
 		}
 
+		/// <summary>Runs more commands on the open windows while the table is away.</summary>
+		public static string CALLAZA_m_RunWithoutTable(string callaza_a_sTable, string callaza_a_sCommands)
+		{
+			StringWriter callaza_l_oWriter = new StringWriter();
+			Console.SetOut(callaza_l_oWriter);
+			CALLAZA_m_Sql("RENAME TABLE `" + callaza_a_sTable + "` TO `" + callaza_a_sTable + "X`");
+			try
+			{
+				CALLAZA_p_AddOn.CALLAZA_p_SboApplication.In = new StringReader(callaza_a_sCommands);
+				CALLAZA_p_AddOn.CALLAZA_p_SboApplication.Run();
+			}
+			finally
+			{
+				CALLAZA_m_Sql("RENAME TABLE `" + callaza_a_sTable + "X` TO `" + callaza_a_sTable + "`");
+			}
+			return callaza_l_oWriter.ToString();
+		}
+
 		public static string CALLAZA_m_TemplatesPath()
 		{
 			string callaza_l_sPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "Templates") + Path.DirectorySeparatorChar;

@@ -212,10 +212,15 @@ namespace CALLAZA.EFAKTURY
                 string callaza_Po = pVal.ItemUID;
                 // Item 1 in update mode saves the row first. A false result from
                 // CALLAZA_m_AktualizujPostara cancels the event, so neither the base handler nor
-                // SAP's own action for the button runs. An exception leaves BubbleEvent true.
+                // SAP's own action for the button runs. An exception is shown and cancels the
+                // event as well.
                 if (callaza_Po == "1" && pVal.FormMode == (int)BoFormMode.fm_UPDATE_MODE) BubbleEvent = CALLAZA_m_AktualizujPostara();
             }
-            catch { }
+            catch (Exception ex)
+            {
+                BubbleEvent = false;
+                CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(CALLAZA_p_FormName + ".CALLAZA_m_ITEM_PRESSED_BeforeActionTRUE :: " + ex.Message, 1, "", "", "");
+            }
 
             if (BubbleEvent) base.CALLAZA_m_ITEM_PRESSED_BeforeActionTRUE(ref pVal, out BubbleEvent);
         }
