@@ -102,10 +102,11 @@ namespace CALLAZA.Tests
 			TcpListener callaza_l_oSink = new TcpListener(IPAddress.Loopback, 25);
 			callaza_l_oSink.Start();
 			string callaza_l_sMail = "";
-			Thread callaza_l_oThread = new Thread(() => callaza_l_sMail = CALLAZA_m_Receive(callaza_l_oSink));
-			callaza_l_oThread.Start();
 			// The sink's own certificate, made by tests/run.sh, is the one trusted.
-			ServicePointManager.ServerCertificateValidationCallback = (callaza_a_oSender, callaza_a_oCert, callaza_a_oChain, callaza_a_eErrors) => callaza_a_oCert.GetCertHashString() == CALLAZA_m_SinkCertificate().GetCertHashString();
+			X509Certificate2 callaza_l_oCert = new X509Certificate2(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "sink.pfx"), "");
+			Thread callaza_l_oThread = new Thread(() => callaza_l_sMail = CALLAZA_m_Receive(callaza_l_oSink, callaza_l_oCert));
+			callaza_l_oThread.Start();
+			ServicePointManager.ServerCertificateValidationCallback = (callaza_a_oSender, callaza_a_oCert, callaza_a_oChain, callaza_a_eErrors) => callaza_a_oCert.GetCertHashString() == callaza_l_oCert.GetCertHashString();
 			callaza_l_clsBussiness.m_SendUpgradeMail(callaza_l_sBody);
 			callaza_l_oThread.Join(10000);
 			callaza_l_oSink.Stop();
@@ -120,13 +121,8 @@ namespace CALLAZA.Tests
 			Assert.Equal(new object[] { "0020000001", "000000000031234567", "D1234567890" }, CALLAZA_TestHost.CALLAZA_m_Sql("SELECT U_CALLAZA_SBOCI, U_CALLAZA_SBOCS, U_CALLAZA_SBOHW FROM `@CALLAZA_FNAS`").Rows[0].ItemArray);
 		}
 
-		private static X509Certificate2 CALLAZA_m_SinkCertificate()
-		{
-			return new X509Certificate2(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "sink.pfx"), "");
-		}
-
 		/// <summary>Answers one SMTP session, offering STARTTLS, and returns what the client sent.</summary>
-		private static string CALLAZA_m_Receive(TcpListener callaza_a_oSink)
+		private static string CALLAZA_m_Receive(TcpListener callaza_a_oSink, X509Certificate2 callaza_a_oCert)
 		{
 			using (TcpClient callaza_l_oClient = callaza_a_oSink.AcceptTcpClient())
 			{
@@ -145,7 +141,7 @@ namespace CALLAZA.Tests
 					{
 						callaza_l_oWriter.WriteLine("220 go");
 						SslStream callaza_l_oSsl = new SslStream(callaza_l_oStream);
-						callaza_l_oSsl.AuthenticateAsServer(CALLAZA_m_SinkCertificate());
+						callaza_l_oSsl.AuthenticateAsServer(callaza_a_oCert);
 						callaza_l_oReader = new StreamReader(callaza_l_oSsl);
 						callaza_l_oWriter = new StreamWriter(callaza_l_oSsl) { AutoFlush = true, NewLine = "\r\n" };
 					}
