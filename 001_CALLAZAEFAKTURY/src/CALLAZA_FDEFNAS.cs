@@ -236,8 +236,7 @@ namespace CALLAZA.EFAKTURY
                 DateTime time;
                 if (pVal.ItemChanged)
                 {
-                    string itemUID = pVal.ItemUID;
-                    if (((itemUID == "CALLAZA_ECAD1") || (itemUID == "CALLAZA_ECAD2")) && ((!string.IsNullOrEmpty(base.CALLAZA_p_Items[pVal.ItemUID].CALLAZA_p_ValueConverted) && !DateTime.TryParseExact(base.CALLAZA_p_Items[pVal.ItemUID].CALLAZA_p_ValueConverted, "HH:mm", null, DateTimeStyles.None, out time))))
+                    if (((pVal.ItemUID == "CALLAZA_ECAD1") || (pVal.ItemUID == "CALLAZA_ECAD2")) && ((!string.IsNullOrEmpty(base.CALLAZA_p_Items[pVal.ItemUID].CALLAZA_p_ValueConverted) && !DateTime.TryParseExact(base.CALLAZA_p_Items[pVal.ItemUID].CALLAZA_p_ValueConverted, "HH:mm", null, DateTimeStyles.None, out time))))
                     {
                         this.callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, base.CALLAZA_p_FormName, "CALLAZA_m_VALIDATE_BeforeActionTRUE_01");
                         this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(this.callaza_i_sErrMsg, 1, this.CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
@@ -266,13 +265,12 @@ namespace CALLAZA.EFAKTURY
             BubbleEvent = true;
             try
             {
-                string itemUID = pVal.ItemUID;
-                switch (itemUID)
+                switch (pVal.ItemUID)
                 {
                     case "1":
                         // Only in mode 2 does the custom save replace the default processing; in
                         // any other mode button "1" bubbles on to the framework unchanged.
-                        if (pVal.FormMode == 2)
+                        if (pVal.FormMode == (int)BoFormMode.fm_UPDATE_MODE)
                         {
                             this.CALLAZA_m_AktualizujNastavenie();
                             BubbleEvent = false;
@@ -283,7 +281,7 @@ namespace CALLAZA.EFAKTURY
                     case "CALLAZA_BIPP":
                         switch (pVal.FormMode)
                         {
-                            case 1:
+                            case (int)BoFormMode.fm_OK_MODE:
                                 // Checks the combo paired with the button by replacing "CALLAZA_B"
                                 // with "CALLAZA_C": CALLAZA_BIPO checks CALLAZA_CIPO and
                                 // CALLAZA_BIPP checks CALLAZA_CIPP. CALLAZA_FDPOSTAR opens only
@@ -296,12 +294,12 @@ namespace CALLAZA.EFAKTURY
                                     break;
                                 }
                                 this.callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, base.CALLAZA_p_FormName, "CALLAZA_m_ITEM_PRESSED_BeforeActionTRUE_02");
-                                this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(this.callaza_i_sErrMsg.Replace("%par1%", ((StaticText)base.CALLAZA_p_Items[pVal.ItemUID.Replace("CALLAZA_B", "CALLAZA_L")].CALLAZA_p_SboStaticText).Caption), 1, "", "", "");
+                                this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(this.callaza_i_sErrMsg.Replace("%par1%", base.CALLAZA_p_Items[pVal.ItemUID.Replace("CALLAZA_B", "CALLAZA_L")].CALLAZA_p_SboStaticText.Caption), 1, "", "", "");
                                 break;
 
                             // In modes 2 and 3 the "_01" message is shown and no form opens.
-                            case 2:
-                            case 3:
+                            case (int)BoFormMode.fm_UPDATE_MODE:
+                            case (int)BoFormMode.fm_ADD_MODE:
                                 this.callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, base.CALLAZA_p_FormName, "CALLAZA_m_ITEM_PRESSED_BeforeActionTRUE_01");
                                 this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(this.callaza_i_sErrMsg, 1, "", "", "");
                                 break;
@@ -372,8 +370,7 @@ namespace CALLAZA.EFAKTURY
                 {
                     base.CALLAZA_p_Items[pVal.ItemUID].CALLAZA_p_ValueChanged = true;
                 }
-                string itemUID = pVal.ItemUID;
-                switch (itemUID)
+                switch (pVal.ItemUID)
                 {
                     case "CALLAZA_FV":
                         // Pane levels 1 to 5 follow the tab order. CALLAZA_m_AktualizujNastavenie
@@ -490,13 +487,11 @@ namespace CALLAZA.EFAKTURY
         /// </summary>
         protected override void CALLAZA_m_CLICK_BeforeActionTRUE(ref ItemEvent pVal, out bool BubbleEvent)
         {
-            CALLAZA_DataSupply supply = null;
             try
             {
                 if (this.callaza_i_htItemComboLoad.ContainsKey(pVal.ItemUID) && !((bool)this.callaza_i_htItemComboLoad[pVal.ItemUID]))
                 {
-                    string itemUID = pVal.ItemUID;
-                    if ((itemUID == "CALLAZA_CPICOP") || (itemUID == "CALLAZA_CPDICP"))
+                    if ((pVal.ItemUID == "CALLAZA_CPICOP") || (pVal.ItemUID == "CALLAZA_CPDICP"))
                     {
                         base.CALLAZA_m_SetItemValidValuesDB((ComboBox)base.CALLAZA_p_SboForm.Items.Item(pVal.ItemUID).Specific, this.callaza_i_sSelectOCRDchar, false);
                         this.callaza_i_htItemComboLoad[pVal.ItemUID] = true;
@@ -506,13 +501,6 @@ namespace CALLAZA.EFAKTURY
             catch (Exception exception)
             {
                 throw exception;
-            }
-            finally
-            {
-                if (supply != null)
-                {
-                    supply.Dispose();
-                }
             }
             base.CALLAZA_m_CLICK_BeforeActionTRUE(ref pVal, out BubbleEvent);
         }
@@ -552,9 +540,8 @@ namespace CALLAZA.EFAKTURY
                         base.CALLAZA_p_AdditiveValues.CALLAZA_m_Add("CALLAZA_HESEDS", this.callaza_i_sUserTableName, "U_CALLAZA_HESEDS", this.CALLAZA_p_Bussiness.CALLAZA_p_GlobalCrypting.CALLAZA_m_EncryptDataG("G", str2));
                     }
                     CALLAZA_RecordResult result = base.CALLAZA_p_FormDataProcess.CALLAZA_m_RecordUpdate(this.callaza_i_sUserTableName, base.CALLAZA_p_PrimaryKeyItem.CALLAZA_p_ValueConverted, base.CALLAZA_p_ItemsChanged, base.CALLAZA_p_AdditiveValues);
-                    // The assignment stores the update's success in flag, and the failure branch
-                    // runs when flag becomes false.
-                    if (!(flag = !result.CALLAZA_p_IsError))
+                    flag = !result.CALLAZA_p_IsError;
+                    if (!flag)
                     {
                         this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(result.CALLAZA_p_ErrorDescription, 1, "", "", "");
                     }
@@ -1188,8 +1175,6 @@ namespace CALLAZA.EFAKTURY
             try
             {
                 string str = "";
-                string str2 = "";
-                string str3 = "";
                 bool flag = false;
                 bool flag2 = false;
                 bool flag3 = false;
@@ -1207,7 +1192,6 @@ namespace CALLAZA.EFAKTURY
                 for (int i = 0; i < electronicFileFormatList.Count; i++)
                 {
                     str = electronicFileFormatList.Item(i).Name;
-                    str2 = electronicFileFormatList.Item(i).FormatID;
                     if (str == str6)
                     {
                         flag = true;
