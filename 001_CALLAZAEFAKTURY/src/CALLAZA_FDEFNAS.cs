@@ -515,15 +515,15 @@ namespace CALLAZA.EFAKTURY
         /// </summary>
         private bool CALLAZA_m_AktualizujNastavenie()
         {
-            bool flag = false;
+            bool callaza_bSuccess = false;
             try
             {
-                string str = "";
-                if (base.CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(out str))
+                string callaza_sErrMsg = "";
+                if (base.CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(out callaza_sErrMsg))
                 {
                     if (!this.CALLAZA_m_ValidateNastavenie())
                     {
-                        return flag;
+                        return callaza_bSuccess;
                     }
                     // Clears additive values left by a previous step, for example the
                     // CALLAZA_FSERV defaults added in CALLAZA_m_LoadForm, so they are not written
@@ -534,16 +534,16 @@ namespace CALLAZA.EFAKTURY
                     // U_CALLAZA_HESMAP and U_CALLAZA_HESEDS, alongside the changed items.
                     if (base.CALLAZA_p_Items["CALLAZA_HCRIP"].CALLAZA_p_ValueConverted == "Y")
                     {
-                        string str2 = base.CALLAZA_p_Items["CALLAZA_EHMAP"].CALLAZA_p_ValueConverted;
-                        base.CALLAZA_p_AdditiveValues.CALLAZA_m_Add("CALLAZA_HESMAP", this.callaza_i_sUserTableName, "U_CALLAZA_HESMAP", this.CALLAZA_p_Bussiness.CALLAZA_p_GlobalCrypting.CALLAZA_m_EncryptDataG("G", str2));
-                        str2 = base.CALLAZA_p_Items["CALLAZA_EHEDS"].CALLAZA_p_ValueConverted;
-                        base.CALLAZA_p_AdditiveValues.CALLAZA_m_Add("CALLAZA_HESEDS", this.callaza_i_sUserTableName, "U_CALLAZA_HESEDS", this.CALLAZA_p_Bussiness.CALLAZA_p_GlobalCrypting.CALLAZA_m_EncryptDataG("G", str2));
+                        string callaza_sSourceValue = base.CALLAZA_p_Items["CALLAZA_EHMAP"].CALLAZA_p_ValueConverted;
+                        base.CALLAZA_p_AdditiveValues.CALLAZA_m_Add("CALLAZA_HESMAP", this.callaza_i_sUserTableName, "U_CALLAZA_HESMAP", this.CALLAZA_p_Bussiness.CALLAZA_p_GlobalCrypting.CALLAZA_m_EncryptDataG("G", callaza_sSourceValue));
+                        callaza_sSourceValue = base.CALLAZA_p_Items["CALLAZA_EHEDS"].CALLAZA_p_ValueConverted;
+                        base.CALLAZA_p_AdditiveValues.CALLAZA_m_Add("CALLAZA_HESEDS", this.callaza_i_sUserTableName, "U_CALLAZA_HESEDS", this.CALLAZA_p_Bussiness.CALLAZA_p_GlobalCrypting.CALLAZA_m_EncryptDataG("G", callaza_sSourceValue));
                     }
-                    CALLAZA_RecordResult result = base.CALLAZA_p_FormDataProcess.CALLAZA_m_RecordUpdate(this.callaza_i_sUserTableName, base.CALLAZA_p_PrimaryKeyItem.CALLAZA_p_ValueConverted, base.CALLAZA_p_ItemsChanged, base.CALLAZA_p_AdditiveValues);
-                    flag = !result.CALLAZA_p_IsError;
-                    if (!flag)
+                    CALLAZA_RecordResult callaza_clsRecordResult = base.CALLAZA_p_FormDataProcess.CALLAZA_m_RecordUpdate(this.callaza_i_sUserTableName, base.CALLAZA_p_PrimaryKeyItem.CALLAZA_p_ValueConverted, base.CALLAZA_p_ItemsChanged, base.CALLAZA_p_AdditiveValues);
+                    callaza_bSuccess = !callaza_clsRecordResult.CALLAZA_p_IsError;
+                    if (!callaza_bSuccess)
                     {
-                        this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(result.CALLAZA_p_ErrorDescription, 1, "", "", "");
+                        this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_clsRecordResult.CALLAZA_p_ErrorDescription, 1, "", "", "");
                     }
                     else
                     {
@@ -557,13 +557,13 @@ namespace CALLAZA.EFAKTURY
                         this.CALLAZA_p_AddOn.CALLAZA_p_KontrolaOpravneni = this.CALLAZA_p_Bussiness.CALLAZA_m_GetNastaveniaAddonu("KontrolaOpravneni");
                         if (this.CALLAZA_p_Bussiness.CALLAZA_m_ExecSQLCommand(this.callaza_i_sUpdateFPOSTAR, ref this.callaza_i_sErrMsg))
                         {
-                            flag = true;
+                            callaza_bSuccess = true;
                         }
                         else
                         {
                             this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox("CALLAZA_m_AktualizujNastavenie:: UpdateFPOSTAR: " + this.callaza_i_sErrMsg, 1, "", "", "");
                         }
-                        bool flag2 = true;
+                        bool callaza_bSuccessFSERV = true;
                         // The CALLAZA_FSERV record is written only when the EPOST module is
                         // permitted, which matches CALLAZA_m_LoadForm loading that record only
                         // under the same check.
@@ -575,10 +575,10 @@ namespace CALLAZA.EFAKTURY
                             // U_CALLAZA_PUSR and U_CALLAZA_PUSRS.
                             if (base.CALLAZA_p_Items["CALLAZA_HCRIP"].CALLAZA_p_ValueConverted == "Y")
                             {
-                                string str3 = base.CALLAZA_p_Items["CALLAZA_EPUSR"].CALLAZA_p_ValueConverted;
-                                base.CALLAZA_p_AdditiveValues.CALLAZA_m_Add("CALLAZA_PUSR", this.callaza_i_sUserTableNameFSERV, "U_CALLAZA_PUSR", this.CALLAZA_p_Bussiness.CALLAZA_p_GlobalCrypting.CALLAZA_m_EncryptDataG("G", str3));
-                                str3 = base.CALLAZA_p_Items["CALLAZA_EPUSRS"].CALLAZA_p_ValueConverted;
-                                base.CALLAZA_p_AdditiveValues.CALLAZA_m_Add("CALLAZA_PUSRS", this.callaza_i_sUserTableNameFSERV, "U_CALLAZA_PUSRS", this.CALLAZA_p_Bussiness.CALLAZA_p_GlobalCrypting.CALLAZA_m_EncryptDataG("G", str3));
+                                string callaza_sSourceValue = base.CALLAZA_p_Items["CALLAZA_EPUSR"].CALLAZA_p_ValueConverted;
+                                base.CALLAZA_p_AdditiveValues.CALLAZA_m_Add("CALLAZA_PUSR", this.callaza_i_sUserTableNameFSERV, "U_CALLAZA_PUSR", this.CALLAZA_p_Bussiness.CALLAZA_p_GlobalCrypting.CALLAZA_m_EncryptDataG("G", callaza_sSourceValue));
+                                callaza_sSourceValue = base.CALLAZA_p_Items["CALLAZA_EPUSRS"].CALLAZA_p_ValueConverted;
+                                base.CALLAZA_p_AdditiveValues.CALLAZA_m_Add("CALLAZA_PUSRS", this.callaza_i_sUserTableNameFSERV, "U_CALLAZA_PUSRS", this.CALLAZA_p_Bussiness.CALLAZA_p_GlobalCrypting.CALLAZA_m_EncryptDataG("G", callaza_sSourceValue));
                             }
                             CALLAZA_Items items = new CALLAZA_Items(this);
                             foreach (CALLAZA_Item item in base.CALLAZA_p_ItemsChanged)
@@ -592,11 +592,11 @@ namespace CALLAZA.EFAKTURY
                                     items.CALLAZA_m_Add(item);
                                 }
                             }
-                            result = base.CALLAZA_p_FormDataProcess.CALLAZA_m_RecordUpdate(this.callaza_i_sUserTableNameFSERV, this.callaza_i_sUserTablePrimaryKeyFSERV, items, base.CALLAZA_p_AdditiveValues);
-                            if (result.CALLAZA_p_IsError)
+                            callaza_clsRecordResult = base.CALLAZA_p_FormDataProcess.CALLAZA_m_RecordUpdate(this.callaza_i_sUserTableNameFSERV, this.callaza_i_sUserTablePrimaryKeyFSERV, items, base.CALLAZA_p_AdditiveValues);
+                            if (callaza_clsRecordResult.CALLAZA_p_IsError)
                             {
-                                flag2 = false;
-                                this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(result.CALLAZA_p_ErrorDescription, 1, "", "", "");
+                                callaza_bSuccessFSERV = false;
+                                this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_clsRecordResult.CALLAZA_p_ErrorDescription, 1, "", "", "");
                             }
                             else
                             {
@@ -610,7 +610,7 @@ namespace CALLAZA.EFAKTURY
                         // The form returns to OK mode only if the CALLAZA_FSERV step did not fail.
                         // After such a failure it stays in its current mode, so the user can press
                         // "1" again.
-                        if (flag2)
+                        if (callaza_bSuccessFSERV)
                         {
                             base.CALLAZA_p_SboForm.Mode = BoFormMode.fm_OK_MODE;
                         }
@@ -631,28 +631,28 @@ namespace CALLAZA.EFAKTURY
                 }
                 else
                 {
-                    this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(str, 1, "", "", "");
+                    this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_sErrMsg, 1, "", "", "");
                 }
             }
             catch (Exception exception)
             {
                 throw new Exception(base.CALLAZA_p_FormName + ".CALLAZA_m_AktualizujNastavenie :: " + exception.Message);
             }
-            return flag;
+            return callaza_bSuccess;
         }
 
         private bool CALLAZA_m_ValidateNastavenie()
         {
-            bool flag = false;
+            bool callaza_bResult = false;
             try
             {
-                flag = true;
+                callaza_bResult = true;
             }
             catch (Exception exception)
             {
                 throw new Exception(base.CALLAZA_p_FormName + ".CALLAZA_m_ValidateNastavenie :: " + exception.Message);
             }
-            return flag;
+            return callaza_bResult;
         }
 
         private void CALLAZA_m_GetFolder()
@@ -680,10 +680,10 @@ namespace CALLAZA.EFAKTURY
             {
                 this.callaza_i_bThread = true;
                 this.callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.callaza_i_clsAddOn.CALLAZA_p_AddOnCode, this.callaza_i_sFormName, "CALLAZA_m_ThreadGetFolder_01");
-                string str = this.CALLAZA_p_Bussiness.CALLAZA_p_AddOn.CALLAZA_m_FolderBrowserDialog(Environment.SpecialFolder.Desktop, this.callaza_i_sErrMsg);
-                if (str != "")
+                string callaza_sPath = this.CALLAZA_p_Bussiness.CALLAZA_p_AddOn.CALLAZA_m_FolderBrowserDialog(Environment.SpecialFolder.Desktop, this.callaza_i_sErrMsg);
+                if (callaza_sPath != "")
                 {
-                    this.CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(base.CALLAZA_p_SboForm, "CALLAZA_EIMPDP", str);
+                    this.CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(base.CALLAZA_p_SboForm, "CALLAZA_EIMPDP", callaza_sPath);
                     base.CALLAZA_m_ModeUpdate();
                 }
             }
@@ -707,15 +707,15 @@ namespace CALLAZA.EFAKTURY
         {
             try
             {
-                string str;
+                string callaza_sValue;
                 switch (callaza_a_sItemName)
                 {
                     case "CALLAZA_HPDF":
-                        str = base.CALLAZA_p_Items[callaza_a_sItemName].CALLAZA_p_ValueConverted;
+                        callaza_sValue = base.CALLAZA_p_Items[callaza_a_sItemName].CALLAZA_p_ValueConverted;
                         // Any value other than "Y" turns off the PDF path, its browse button and
                         // the mask, and makes them optional. Their stored values are kept as they
                         // are.
-                        if (str != "Y")
+                        if (callaza_sValue != "Y")
                         {
                             base.CALLAZA_p_Items["CALLAZA_EPDFP"].CALLAZA_p_Mandatory = false;
                             base.CALLAZA_m_SwitchItemEnable("CALLAZA_EPDFP", false);
@@ -753,12 +753,12 @@ namespace CALLAZA.EFAKTURY
                         break;
 
                     case "CALLAZA_CRS":
-                        str = base.CALLAZA_p_Items[callaza_a_sItemName].CALLAZA_p_ValueConverted;
+                        callaza_sValue = base.CALLAZA_p_Items[callaza_a_sItemName].CALLAZA_p_ValueConverted;
                         // Only the value "A" enables the delivery fields and makes CALLAZA_CFAD,
                         // CALLAZA_EUSR and CALLAZA_EPUSR mandatory. CALLAZA_ECAD1 and
                         // CALLAZA_ECAD2 are left alone in this branch and are enabled only when
                         // the CALLAZA_CFAD value is handled.
-                        if (str == "A")
+                        if (callaza_sValue == "A")
                         {
                             base.CALLAZA_p_Items["CALLAZA_CFAD"].CALLAZA_p_SboItem.Enabled = true;
                             base.CALLAZA_p_Items["CALLAZA_CFAD"].CALLAZA_p_Mandatory = true;
@@ -803,14 +803,14 @@ namespace CALLAZA.EFAKTURY
                         break;
 
                     case "CALLAZA_CFAD":
-                        str = base.CALLAZA_p_Items[callaza_a_sItemName].CALLAZA_p_ValueConverted;
+                        callaza_sValue = base.CALLAZA_p_Items[callaza_a_sItemName].CALLAZA_p_ValueConverted;
                         // Value "1" enables CALLAZA_ECAD1 and clears and disables CALLAZA_ECAD2,
                         // while "2" does the reverse. Exactly one of the two time fields is then
                         // mandatory. Any other value, including empty, leaves both fields as they
                         // are.
-                        if (!(str == "1"))
+                        if (!(callaza_sValue == "1"))
                         {
-                            if (str == "2")
+                            if (callaza_sValue == "2")
                             {
                                 base.CALLAZA_p_Items["CALLAZA_ECAD1"].CALLAZA_p_Value = "";
                                 base.CALLAZA_p_Items["CALLAZA_ECAD1"].CALLAZA_p_ValueChanged = true;
@@ -854,8 +854,8 @@ namespace CALLAZA.EFAKTURY
             CALLAZA_DataSupply supply = null;
             try
             {
-                ComboBox specific;
-                string callaza_a_Select = "";
+                ComboBox callaza_oCombo;
+                string callaza_sSelect = "";
                 // Turns all six toolbar icons off.
                 base.CALLAZA_m_SwitchToolBarIcons(false, false, false, false, false, false);
                 if (this.CALLAZA_p_Bussiness.CALLAZA_m_IsPermittedModul("EPOST", false, false))
@@ -890,8 +890,8 @@ namespace CALLAZA.EFAKTURY
                         // callaza_i_sUserTablePrimaryKeyFSERV through the ref parameter. The
                         // established flag then makes sure this record is removed again if the
                         // form closes without a successful save.
-                        CALLAZA_RecordResult result = base.CALLAZA_p_FormDataProcess.CALLAZA_m_RecordEstablish(this.callaza_i_sUserTableNameFSERV, ref this.callaza_i_sUserTablePrimaryKeyFSERV, null, base.CALLAZA_p_AdditiveValues);
-                        if (!result.CALLAZA_p_IsError)
+                        CALLAZA_RecordResult callaza_clsRecordResult = base.CALLAZA_p_FormDataProcess.CALLAZA_m_RecordEstablish(this.callaza_i_sUserTableNameFSERV, ref this.callaza_i_sUserTablePrimaryKeyFSERV, null, base.CALLAZA_p_AdditiveValues);
+                        if (!callaza_clsRecordResult.CALLAZA_p_IsError)
                         {
                             this.callaza_i_bRecordOnlyEstablishedFSERV = true;
                             base.CALLAZA_p_FormDataSupply.CALLAZA_m_SetItemsValuesFromRecord(this.callaza_i_sSelectNastaveniaSERV);
@@ -901,39 +901,39 @@ namespace CALLAZA.EFAKTURY
                         }
                         else
                         {
-                            this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(result.CALLAZA_p_ErrorDescription, 1, "", "", "");
+                            this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_clsRecordResult.CALLAZA_p_ErrorDescription, 1, "", "", "");
                         }
                     }
-                    specific = (ComboBox)base.CALLAZA_p_SboForm.Items.Item("CALLAZA_CRS").Specific;
+                    callaza_oCombo = (ComboBox)base.CALLAZA_p_SboForm.Items.Item("CALLAZA_CRS").Specific;
                     // callaza_i_sSelectHodnotyItem is a template with two placeholders:
                     // callaza_parameterLNG becomes the add-on's message language and
                     // callaza_parameterITEM becomes the item UID. For CALLAZA_CRS, the query
                     // therefore returns the value list stored under "CALLAZA_CRS" for that
                     // language.
-                    callaza_a_Select = this.callaza_i_sSelectHodnotyItem.Replace("callaza_parameterLNG", this.CALLAZA_p_AddOn.CALLAZA_p_MessagesLng).Replace("callaza_parameterITEM", "CALLAZA_CRS");
-                    base.CALLAZA_m_SetItemValidValuesDB(specific, callaza_a_Select, false);
+                    callaza_sSelect = this.callaza_i_sSelectHodnotyItem.Replace("callaza_parameterLNG", this.CALLAZA_p_AddOn.CALLAZA_p_MessagesLng).Replace("callaza_parameterITEM", "CALLAZA_CRS");
+                    base.CALLAZA_m_SetItemValidValuesDB(callaza_oCombo, callaza_sSelect, false);
                     // Description-only expansion makes each combo display the descriptions of its
                     // valid values rather than the values themselves.
-                    specific.ExpandType = BoExpandType.et_DescriptionOnly;
-                    specific = (ComboBox)base.CALLAZA_p_SboForm.Items.Item("CALLAZA_CFAD").Specific;
-                    callaza_a_Select = this.callaza_i_sSelectHodnotyItem.Replace("callaza_parameterLNG", this.CALLAZA_p_AddOn.CALLAZA_p_MessagesLng).Replace("callaza_parameterITEM", "CALLAZA_CFAD");
-                    base.CALLAZA_m_SetItemValidValuesDB(specific, callaza_a_Select, false);
-                    specific.ExpandType = BoExpandType.et_DescriptionOnly;
+                    callaza_oCombo.ExpandType = BoExpandType.et_DescriptionOnly;
+                    callaza_oCombo = (ComboBox)base.CALLAZA_p_SboForm.Items.Item("CALLAZA_CFAD").Specific;
+                    callaza_sSelect = this.callaza_i_sSelectHodnotyItem.Replace("callaza_parameterLNG", this.CALLAZA_p_AddOn.CALLAZA_p_MessagesLng).Replace("callaza_parameterITEM", "CALLAZA_CFAD");
+                    base.CALLAZA_m_SetItemValidValuesDB(callaza_oCombo, callaza_sSelect, false);
+                    callaza_oCombo.ExpandType = BoExpandType.et_DescriptionOnly;
                     // One query built for the key "CALLAZA_CNOTx" serves all four notification
                     // combos, so they always offer the same list.
-                    callaza_a_Select = this.callaza_i_sSelectHodnotyItem.Replace("callaza_parameterLNG", this.CALLAZA_p_AddOn.CALLAZA_p_MessagesLng).Replace("callaza_parameterITEM", "CALLAZA_CNOTx");
-                    specific = (ComboBox)base.CALLAZA_p_SboForm.Items.Item("CALLAZA_CNOTG").Specific;
-                    base.CALLAZA_m_SetItemValidValuesDB(specific, callaza_a_Select, false);
-                    specific.ExpandType = BoExpandType.et_DescriptionOnly;
-                    specific = (ComboBox)base.CALLAZA_p_SboForm.Items.Item("CALLAZA_CNOTV").Specific;
-                    base.CALLAZA_m_SetItemValidValuesDB(specific, callaza_a_Select, false);
-                    specific.ExpandType = BoExpandType.et_DescriptionOnly;
-                    specific = (ComboBox)base.CALLAZA_p_SboForm.Items.Item("CALLAZA_CNOTS").Specific;
-                    base.CALLAZA_m_SetItemValidValuesDB(specific, callaza_a_Select, false);
-                    specific.ExpandType = BoExpandType.et_DescriptionOnly;
-                    specific = (ComboBox)base.CALLAZA_p_SboForm.Items.Item("CALLAZA_CNOTR").Specific;
-                    base.CALLAZA_m_SetItemValidValuesDB(specific, callaza_a_Select, false);
-                    specific.ExpandType = BoExpandType.et_DescriptionOnly;
+                    callaza_sSelect = this.callaza_i_sSelectHodnotyItem.Replace("callaza_parameterLNG", this.CALLAZA_p_AddOn.CALLAZA_p_MessagesLng).Replace("callaza_parameterITEM", "CALLAZA_CNOTx");
+                    callaza_oCombo = (ComboBox)base.CALLAZA_p_SboForm.Items.Item("CALLAZA_CNOTG").Specific;
+                    base.CALLAZA_m_SetItemValidValuesDB(callaza_oCombo, callaza_sSelect, false);
+                    callaza_oCombo.ExpandType = BoExpandType.et_DescriptionOnly;
+                    callaza_oCombo = (ComboBox)base.CALLAZA_p_SboForm.Items.Item("CALLAZA_CNOTV").Specific;
+                    base.CALLAZA_m_SetItemValidValuesDB(callaza_oCombo, callaza_sSelect, false);
+                    callaza_oCombo.ExpandType = BoExpandType.et_DescriptionOnly;
+                    callaza_oCombo = (ComboBox)base.CALLAZA_p_SboForm.Items.Item("CALLAZA_CNOTS").Specific;
+                    base.CALLAZA_m_SetItemValidValuesDB(callaza_oCombo, callaza_sSelect, false);
+                    callaza_oCombo.ExpandType = BoExpandType.et_DescriptionOnly;
+                    callaza_oCombo = (ComboBox)base.CALLAZA_p_SboForm.Items.Item("CALLAZA_CNOTR").Specific;
+                    base.CALLAZA_m_SetItemValidValuesDB(callaza_oCombo, callaza_sSelect, false);
+                    callaza_oCombo.ExpandType = BoExpandType.et_DescriptionOnly;
                 }
                 else
                 {
@@ -952,61 +952,61 @@ namespace CALLAZA.EFAKTURY
                 if (this.CALLAZA_p_Bussiness.CALLAZA_m_IsPermittedModul("ESAPD", false, false))
                 {
                     this.callaza_i_sItemUID = "CALLAZA_CIUCEN";
-                    callaza_a_Select = this.callaza_i_sSelectHodnotyItem.Replace("callaza_parameterLNG", this.CALLAZA_p_AddOn.CALLAZA_p_MessagesLng).Replace("callaza_parameterITEM", this.callaza_i_sItemUID);
-                    specific = (ComboBox)base.CALLAZA_p_SboForm.Items.Item(this.callaza_i_sItemUID).Specific;
-                    base.CALLAZA_m_SetItemValidValuesDB(specific, callaza_a_Select, false);
-                    specific.ExpandType = BoExpandType.et_DescriptionOnly;
+                    callaza_sSelect = this.callaza_i_sSelectHodnotyItem.Replace("callaza_parameterLNG", this.CALLAZA_p_AddOn.CALLAZA_p_MessagesLng).Replace("callaza_parameterITEM", this.callaza_i_sItemUID);
+                    callaza_oCombo = (ComboBox)base.CALLAZA_p_SboForm.Items.Item(this.callaza_i_sItemUID).Specific;
+                    base.CALLAZA_m_SetItemValidValuesDB(callaza_oCombo, callaza_sSelect, false);
+                    callaza_oCombo.ExpandType = BoExpandType.et_DescriptionOnly;
                     this.callaza_i_sItemUID = "CALLAZA_CIKLUC";
-                    callaza_a_Select = this.callaza_i_sSelectHodnotyItem.Replace("callaza_parameterLNG", this.CALLAZA_p_AddOn.CALLAZA_p_MessagesLng).Replace("callaza_parameterITEM", this.callaza_i_sItemUID);
-                    specific = (ComboBox)base.CALLAZA_p_SboForm.Items.Item(this.callaza_i_sItemUID).Specific;
-                    base.CALLAZA_m_SetItemValidValuesDB(specific, callaza_a_Select, false);
-                    specific.ExpandType = BoExpandType.et_DescriptionOnly;
+                    callaza_sSelect = this.callaza_i_sSelectHodnotyItem.Replace("callaza_parameterLNG", this.CALLAZA_p_AddOn.CALLAZA_p_MessagesLng).Replace("callaza_parameterITEM", this.callaza_i_sItemUID);
+                    callaza_oCombo = (ComboBox)base.CALLAZA_p_SboForm.Items.Item(this.callaza_i_sItemUID).Specific;
+                    base.CALLAZA_m_SetItemValidValuesDB(callaza_oCombo, callaza_sSelect, false);
+                    callaza_oCombo.ExpandType = BoExpandType.et_DescriptionOnly;
                     this.callaza_i_sItemUID = "CALLAZA_CISKL";
-                    callaza_a_Select = this.callaza_i_sSelectHodnotyItem.Replace("callaza_parameterLNG", this.CALLAZA_p_AddOn.CALLAZA_p_MessagesLng).Replace("callaza_parameterITEM", this.callaza_i_sItemUID);
-                    specific = (ComboBox)base.CALLAZA_p_SboForm.Items.Item(this.callaza_i_sItemUID).Specific;
-                    base.CALLAZA_m_SetItemValidValuesDB(specific, callaza_a_Select, false);
-                    specific.ExpandType = BoExpandType.et_DescriptionOnly;
+                    callaza_sSelect = this.callaza_i_sSelectHodnotyItem.Replace("callaza_parameterLNG", this.CALLAZA_p_AddOn.CALLAZA_p_MessagesLng).Replace("callaza_parameterITEM", this.callaza_i_sItemUID);
+                    callaza_oCombo = (ComboBox)base.CALLAZA_p_SboForm.Items.Item(this.callaza_i_sItemUID).Specific;
+                    base.CALLAZA_m_SetItemValidValuesDB(callaza_oCombo, callaza_sSelect, false);
+                    callaza_oCombo.ExpandType = BoExpandType.et_DescriptionOnly;
                     this.callaza_i_sItemUID = "CALLAZA_CIRIAD";
-                    callaza_a_Select = this.callaza_i_sSelectHodnotyItem.Replace("callaza_parameterLNG", this.CALLAZA_p_AddOn.CALLAZA_p_MessagesLng).Replace("callaza_parameterITEM", this.callaza_i_sItemUID);
-                    specific = (ComboBox)base.CALLAZA_p_SboForm.Items.Item(this.callaza_i_sItemUID).Specific;
-                    base.CALLAZA_m_SetItemValidValuesDB(specific, callaza_a_Select, false);
-                    specific.ExpandType = BoExpandType.et_DescriptionOnly;
+                    callaza_sSelect = this.callaza_i_sSelectHodnotyItem.Replace("callaza_parameterLNG", this.CALLAZA_p_AddOn.CALLAZA_p_MessagesLng).Replace("callaza_parameterITEM", this.callaza_i_sItemUID);
+                    callaza_oCombo = (ComboBox)base.CALLAZA_p_SboForm.Items.Item(this.callaza_i_sItemUID).Specific;
+                    base.CALLAZA_m_SetItemValidValuesDB(callaza_oCombo, callaza_sSelect, false);
+                    callaza_oCombo.ExpandType = BoExpandType.et_DescriptionOnly;
                     this.callaza_i_sItemUID = "CALLAZA_CIDOKL";
-                    callaza_a_Select = this.callaza_i_sSelectHodnotyItem.Replace("callaza_parameterLNG", this.CALLAZA_p_AddOn.CALLAZA_p_MessagesLng).Replace("callaza_parameterITEM", this.callaza_i_sItemUID);
-                    specific = (ComboBox)base.CALLAZA_p_SboForm.Items.Item(this.callaza_i_sItemUID).Specific;
-                    base.CALLAZA_m_SetItemValidValuesDB(specific, callaza_a_Select, false);
-                    specific.ExpandType = BoExpandType.et_DescriptionOnly;
+                    callaza_sSelect = this.callaza_i_sSelectHodnotyItem.Replace("callaza_parameterLNG", this.CALLAZA_p_AddOn.CALLAZA_p_MessagesLng).Replace("callaza_parameterITEM", this.callaza_i_sItemUID);
+                    callaza_oCombo = (ComboBox)base.CALLAZA_p_SboForm.Items.Item(this.callaza_i_sItemUID).Specific;
+                    base.CALLAZA_m_SetItemValidValuesDB(callaza_oCombo, callaza_sSelect, false);
+                    callaza_oCombo.ExpandType = BoExpandType.et_DescriptionOnly;
                     this.callaza_i_sItemUID = "CALLAZA_CIPAR";
-                    callaza_a_Select = this.callaza_i_sSelectHodnotyItem.Replace("callaza_parameterLNG", this.CALLAZA_p_AddOn.CALLAZA_p_MessagesLng).Replace("callaza_parameterITEM", this.callaza_i_sItemUID);
-                    specific = (ComboBox)base.CALLAZA_p_SboForm.Items.Item(this.callaza_i_sItemUID).Specific;
-                    base.CALLAZA_m_SetItemValidValuesDB(specific, callaza_a_Select, false);
-                    specific.ExpandType = BoExpandType.et_DescriptionOnly;
+                    callaza_sSelect = this.callaza_i_sSelectHodnotyItem.Replace("callaza_parameterLNG", this.CALLAZA_p_AddOn.CALLAZA_p_MessagesLng).Replace("callaza_parameterITEM", this.callaza_i_sItemUID);
+                    callaza_oCombo = (ComboBox)base.CALLAZA_p_SboForm.Items.Item(this.callaza_i_sItemUID).Specific;
+                    base.CALLAZA_m_SetItemValidValuesDB(callaza_oCombo, callaza_sSelect, false);
+                    callaza_oCombo.ExpandType = BoExpandType.et_DescriptionOnly;
                     this.callaza_i_sItemUID = "CALLAZA_CIPARR";
-                    callaza_a_Select = this.callaza_i_sSelectHodnotyItem.Replace("callaza_parameterLNG", this.CALLAZA_p_AddOn.CALLAZA_p_MessagesLng).Replace("callaza_parameterITEM", this.callaza_i_sItemUID);
-                    specific = (ComboBox)base.CALLAZA_p_SboForm.Items.Item(this.callaza_i_sItemUID).Specific;
-                    base.CALLAZA_m_SetItemValidValuesDB(specific, callaza_a_Select, false);
-                    specific.ExpandType = BoExpandType.et_DescriptionOnly;
+                    callaza_sSelect = this.callaza_i_sSelectHodnotyItem.Replace("callaza_parameterLNG", this.CALLAZA_p_AddOn.CALLAZA_p_MessagesLng).Replace("callaza_parameterITEM", this.callaza_i_sItemUID);
+                    callaza_oCombo = (ComboBox)base.CALLAZA_p_SboForm.Items.Item(this.callaza_i_sItemUID).Specific;
+                    base.CALLAZA_m_SetItemValidValuesDB(callaza_oCombo, callaza_sSelect, false);
+                    callaza_oCombo.ExpandType = BoExpandType.et_DescriptionOnly;
                     this.callaza_i_sItemUID = "CALLAZA_CILOGR";
                     // Replaces the last character of the UID with "x": "CALLAZA_CILOGR" becomes
                     // "CALLAZA_CILOGx". The resulting query is reused unchanged for
                     // CALLAZA_CILOGP, CALLAZA_CILOGO and CALLAZA_CILOGV, so all four combos share
                     // one list.
-                    callaza_a_Select = this.callaza_i_sSelectHodnotyItem.Replace("callaza_parameterLNG", this.CALLAZA_p_AddOn.CALLAZA_p_MessagesLng).Replace("callaza_parameterITEM", this.callaza_i_sItemUID.Substring(0, this.callaza_i_sItemUID.Length - 1) + "x");
-                    specific = (ComboBox)base.CALLAZA_p_SboForm.Items.Item(this.callaza_i_sItemUID).Specific;
-                    base.CALLAZA_m_SetItemValidValuesDB(specific, callaza_a_Select, false);
-                    specific.ExpandType = BoExpandType.et_DescriptionOnly;
+                    callaza_sSelect = this.callaza_i_sSelectHodnotyItem.Replace("callaza_parameterLNG", this.CALLAZA_p_AddOn.CALLAZA_p_MessagesLng).Replace("callaza_parameterITEM", this.callaza_i_sItemUID.Substring(0, this.callaza_i_sItemUID.Length - 1) + "x");
+                    callaza_oCombo = (ComboBox)base.CALLAZA_p_SboForm.Items.Item(this.callaza_i_sItemUID).Specific;
+                    base.CALLAZA_m_SetItemValidValuesDB(callaza_oCombo, callaza_sSelect, false);
+                    callaza_oCombo.ExpandType = BoExpandType.et_DescriptionOnly;
                     this.callaza_i_sItemUID = "CALLAZA_CILOGP";
-                    specific = (ComboBox)base.CALLAZA_p_SboForm.Items.Item(this.callaza_i_sItemUID).Specific;
-                    base.CALLAZA_m_SetItemValidValuesDB(specific, callaza_a_Select, false);
-                    specific.ExpandType = BoExpandType.et_DescriptionOnly;
+                    callaza_oCombo = (ComboBox)base.CALLAZA_p_SboForm.Items.Item(this.callaza_i_sItemUID).Specific;
+                    base.CALLAZA_m_SetItemValidValuesDB(callaza_oCombo, callaza_sSelect, false);
+                    callaza_oCombo.ExpandType = BoExpandType.et_DescriptionOnly;
                     this.callaza_i_sItemUID = "CALLAZA_CILOGO";
-                    specific = (ComboBox)base.CALLAZA_p_SboForm.Items.Item(this.callaza_i_sItemUID).Specific;
-                    base.CALLAZA_m_SetItemValidValuesDB(specific, callaza_a_Select, false);
-                    specific.ExpandType = BoExpandType.et_DescriptionOnly;
+                    callaza_oCombo = (ComboBox)base.CALLAZA_p_SboForm.Items.Item(this.callaza_i_sItemUID).Specific;
+                    base.CALLAZA_m_SetItemValidValuesDB(callaza_oCombo, callaza_sSelect, false);
+                    callaza_oCombo.ExpandType = BoExpandType.et_DescriptionOnly;
                     this.callaza_i_sItemUID = "CALLAZA_CILOGV";
-                    specific = (ComboBox)base.CALLAZA_p_SboForm.Items.Item(this.callaza_i_sItemUID).Specific;
-                    base.CALLAZA_m_SetItemValidValuesDB(specific, callaza_a_Select, false);
-                    specific.ExpandType = BoExpandType.et_DescriptionOnly;
+                    callaza_oCombo = (ComboBox)base.CALLAZA_p_SboForm.Items.Item(this.callaza_i_sItemUID).Specific;
+                    base.CALLAZA_m_SetItemValidValuesDB(callaza_oCombo, callaza_sSelect, false);
+                    callaza_oCombo.ExpandType = BoExpandType.et_DescriptionOnly;
                 }
                 else
                 {
@@ -1021,10 +1021,10 @@ namespace CALLAZA.EFAKTURY
                         }
                     }
                 }
-                callaza_a_Select = this.callaza_i_sSelectHodnotyItem.Replace("callaza_parameterLNG", this.CALLAZA_p_AddOn.CALLAZA_p_MessagesLng).Replace("callaza_parameterITEM", "CALLAZA_CKUMUL");
-                specific = (ComboBox)base.CALLAZA_p_SboForm.Items.Item("CALLAZA_CKUMUL").Specific;
-                base.CALLAZA_m_SetItemValidValuesDB(specific, callaza_a_Select, false);
-                specific.ExpandType = BoExpandType.et_DescriptionOnly;
+                callaza_sSelect = this.callaza_i_sSelectHodnotyItem.Replace("callaza_parameterLNG", this.CALLAZA_p_AddOn.CALLAZA_p_MessagesLng).Replace("callaza_parameterITEM", "CALLAZA_CKUMUL");
+                callaza_oCombo = (ComboBox)base.CALLAZA_p_SboForm.Items.Item("CALLAZA_CKUMUL").Specific;
+                base.CALLAZA_m_SetItemValidValuesDB(callaza_oCombo, callaza_sSelect, false);
+                callaza_oCombo.ExpandType = BoExpandType.et_DescriptionOnly;
                 // The defaults table must be read before CALLAZA_m_HandleItem and the defaults
                 // loop below, because both index its row 0.
                 this.callaza_i_dtDefault = this.CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(this.callaza_i_sSelectDefault);
@@ -1035,18 +1035,18 @@ namespace CALLAZA.EFAKTURY
                 // the create fails, the message is shown and the form is set to OK mode.
                 if (base.CALLAZA_p_FormDataSupply.CALLAZA_p_RecordCount == 0)
                 {
-                    string callaza_a_PrimaryKeyValue = "";
+                    string callaza_sPrimaryKeyValue = "";
                     base.CALLAZA_p_AdditiveValues.Clear();
-                    CALLAZA_RecordResult result2 = base.CALLAZA_p_FormDataProcess.CALLAZA_m_RecordEstablish(this.callaza_i_sUserTableName, ref callaza_a_PrimaryKeyValue, null, base.CALLAZA_p_AdditiveValues);
-                    if (!result2.CALLAZA_p_IsError)
+                    CALLAZA_RecordResult callaza_clsRecordResult = base.CALLAZA_p_FormDataProcess.CALLAZA_m_RecordEstablish(this.callaza_i_sUserTableName, ref callaza_sPrimaryKeyValue, null, base.CALLAZA_p_AdditiveValues);
+                    if (!callaza_clsRecordResult.CALLAZA_p_IsError)
                     {
-                        base.CALLAZA_p_PrimaryKeyItem.CALLAZA_p_ValueConverted = callaza_a_PrimaryKeyValue;
+                        base.CALLAZA_p_PrimaryKeyItem.CALLAZA_p_ValueConverted = callaza_sPrimaryKeyValue;
                         this.callaza_i_bRecordOnlyEstablished = true;
                         base.CALLAZA_p_SboForm.Mode = BoFormMode.fm_ADD_MODE;
                     }
                     else
                     {
-                        this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(result2.CALLAZA_p_ErrorDescription, 1, "", "", "");
+                        this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_clsRecordResult.CALLAZA_p_ErrorDescription, 1, "", "", "");
                         base.CALLAZA_p_SboForm.Mode = BoFormMode.fm_OK_MODE;
                     }
                 }
@@ -1062,13 +1062,13 @@ namespace CALLAZA.EFAKTURY
                     // CALLAZA_EDBN. Both CIP combos share this query. If it fails, both become
                     // optional so saving is still possible, and the message is shown only when
                     // EPOST or EMAP is permitted; otherwise the failure passes silently.
-                    callaza_a_Select = this.callaza_i_sSelectHodnotyCIP.Replace("callaza_parameterDB", base.CALLAZA_p_Items["CALLAZA_EDBN"].CALLAZA_p_Value);
-                    specific = (ComboBox)base.CALLAZA_p_SboForm.Items.Item("CALLAZA_CIPO").Specific;
-                    base.CALLAZA_m_SetItemValidValuesDB(specific, callaza_a_Select, false);
-                    specific.ExpandType = BoExpandType.et_DescriptionOnly;
-                    specific = (ComboBox)base.CALLAZA_p_SboForm.Items.Item("CALLAZA_CIPP").Specific;
-                    base.CALLAZA_m_SetItemValidValuesDB(specific, callaza_a_Select, false);
-                    specific.ExpandType = BoExpandType.et_DescriptionOnly;
+                    callaza_sSelect = this.callaza_i_sSelectHodnotyCIP.Replace("callaza_parameterDB", base.CALLAZA_p_Items["CALLAZA_EDBN"].CALLAZA_p_Value);
+                    callaza_oCombo = (ComboBox)base.CALLAZA_p_SboForm.Items.Item("CALLAZA_CIPO").Specific;
+                    base.CALLAZA_m_SetItemValidValuesDB(callaza_oCombo, callaza_sSelect, false);
+                    callaza_oCombo.ExpandType = BoExpandType.et_DescriptionOnly;
+                    callaza_oCombo = (ComboBox)base.CALLAZA_p_SboForm.Items.Item("CALLAZA_CIPP").Specific;
+                    base.CALLAZA_m_SetItemValidValuesDB(callaza_oCombo, callaza_sSelect, false);
+                    callaza_oCombo.ExpandType = BoExpandType.et_DescriptionOnly;
                 }
                 catch (Exception exception)
                 {
@@ -1081,22 +1081,22 @@ namespace CALLAZA.EFAKTURY
                         this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(this.callaza_i_sErrMsg, 1, "", "", "");
                     }
                 }
-                specific = (ComboBox)base.CALLAZA_p_SboForm.Items.Item("CALLAZA_CGXML").Specific;
-                callaza_a_Select = this.callaza_i_sSelectHodnotyItem.Replace("callaza_parameterLNG", this.CALLAZA_p_AddOn.CALLAZA_p_MessagesLng).Replace("callaza_parameterITEM", "CALLAZA_CGXML");
+                callaza_oCombo = (ComboBox)base.CALLAZA_p_SboForm.Items.Item("CALLAZA_CGXML").Specific;
+                callaza_sSelect = this.callaza_i_sSelectHodnotyItem.Replace("callaza_parameterLNG", this.CALLAZA_p_AddOn.CALLAZA_p_MessagesLng).Replace("callaza_parameterITEM", "CALLAZA_CGXML");
                 // Without EGXML permission, callaza_parameterNo in the CALLAZA_CGXML query is
                 // replaced with "Y". With permission, the placeholder stays as it is.
                 if (!this.CALLAZA_p_Bussiness.CALLAZA_m_IsPermittedModul("EGXML", false, false))
                 {
-                    callaza_a_Select = callaza_a_Select.Replace("callaza_parameterNo", "Y");
+                    callaza_sSelect = callaza_sSelect.Replace("callaza_parameterNo", "Y");
                 }
-                base.CALLAZA_m_SetItemValidValuesDB(specific, callaza_a_Select, false);
-                specific.ExpandType = BoExpandType.et_DescriptionOnly;
+                base.CALLAZA_m_SetItemValidValuesDB(callaza_oCombo, callaza_sSelect, false);
+                callaza_oCombo.ExpandType = BoExpandType.et_DescriptionOnly;
                 // An empty CALLAZA_CGXML is set by selecting the default value from
                 // callaza_i_dtDefault, searched by value. It is then flagged and the form put in
                 // update mode, so the default is saved.
                 if (base.CALLAZA_p_Items["CALLAZA_CGXML"].CALLAZA_p_Value == "")
                 {
-                    specific.Select(this.callaza_i_dtDefault.Rows[0]["CALLAZA_CGXML"].ToString(), BoSearchKey.psk_ByValue);
+                    callaza_oCombo.Select(this.callaza_i_dtDefault.Rows[0]["CALLAZA_CGXML"].ToString(), BoSearchKey.psk_ByValue);
                     base.CALLAZA_p_Items["CALLAZA_CGXML"].CALLAZA_p_ValueChanged = true;
                     base.CALLAZA_p_SboForm.Mode = BoFormMode.fm_UPDATE_MODE;
                 }
@@ -1104,15 +1104,15 @@ namespace CALLAZA.EFAKTURY
                 // same name in row 0 of callaza_i_dtDefault. It is then flagged as changed and the
                 // form is switched to update mode. A missing column makes the lookup throw and
                 // aborts the load.
-                string[] strArray = new string[] { "CALLAZA_EICDPH", "CALLAZA_EDIC", "CALLAZA_EICO", "CALLAZA_EORSR", "CALLAZA_EDBN", "CALLAZA_CPDICP", "CALLAZA_CPICOP", "CALLAZA_EDT", "CALLAZA_ENXML" };
-                string itemLabel = "";
-                for (int i = 0; i < strArray.Length; i++)
+                string[] callaza_stDefaultItems = new string[] { "CALLAZA_EICDPH", "CALLAZA_EDIC", "CALLAZA_EICO", "CALLAZA_EORSR", "CALLAZA_EDBN", "CALLAZA_CPDICP", "CALLAZA_CPICOP", "CALLAZA_EDT", "CALLAZA_ENXML" };
+                string callaza_sItemUID = "";
+                for (int i = 0; i < callaza_stDefaultItems.Length; i++)
                 {
-                    itemLabel = strArray[i];
-                    if (base.CALLAZA_p_Items[itemLabel].CALLAZA_p_Value == "")
+                    callaza_sItemUID = callaza_stDefaultItems[i];
+                    if (base.CALLAZA_p_Items[callaza_sItemUID].CALLAZA_p_Value == "")
                     {
-                        base.CALLAZA_p_Items[itemLabel].CALLAZA_p_ValueConverted = this.callaza_i_dtDefault.Rows[0][itemLabel].ToString();
-                        base.CALLAZA_p_Items[itemLabel].CALLAZA_p_ValueChanged = true;
+                        base.CALLAZA_p_Items[callaza_sItemUID].CALLAZA_p_ValueConverted = this.callaza_i_dtDefault.Rows[0][callaza_sItemUID].ToString();
+                        base.CALLAZA_p_Items[callaza_sItemUID].CALLAZA_p_ValueChanged = true;
                         base.CALLAZA_p_SboForm.Mode = BoFormMode.fm_UPDATE_MODE;
                     }
                 }
@@ -1132,14 +1132,14 @@ namespace CALLAZA.EFAKTURY
                 // encrypts them again when it saves.
                 if (base.CALLAZA_p_Items["CALLAZA_HCRIP"].CALLAZA_p_ValueConverted == "Y")
                 {
-                    string callaza_a_SourceValue = base.CALLAZA_p_Items["CALLAZA_EPUSR"].CALLAZA_p_ValueConverted;
-                    base.CALLAZA_p_Items["CALLAZA_EPUSR"].CALLAZA_p_ValueConverted = this.CALLAZA_p_Bussiness.CALLAZA_p_GlobalCrypting.CALLAZA_m_DecryptDataG("G", callaza_a_SourceValue);
-                    callaza_a_SourceValue = base.CALLAZA_p_Items["CALLAZA_EPUSRS"].CALLAZA_p_ValueConverted;
-                    base.CALLAZA_p_Items["CALLAZA_EPUSRS"].CALLAZA_p_ValueConverted = this.CALLAZA_p_Bussiness.CALLAZA_p_GlobalCrypting.CALLAZA_m_DecryptDataG("G", callaza_a_SourceValue);
-                    callaza_a_SourceValue = base.CALLAZA_p_Items["CALLAZA_EHMAP"].CALLAZA_p_ValueConverted;
-                    base.CALLAZA_p_Items["CALLAZA_EHMAP"].CALLAZA_p_ValueConverted = this.CALLAZA_p_Bussiness.CALLAZA_p_GlobalCrypting.CALLAZA_m_DecryptDataG("G", callaza_a_SourceValue);
-                    callaza_a_SourceValue = base.CALLAZA_p_Items["CALLAZA_EHEDS"].CALLAZA_p_ValueConverted;
-                    base.CALLAZA_p_Items["CALLAZA_EHEDS"].CALLAZA_p_ValueConverted = this.CALLAZA_p_Bussiness.CALLAZA_p_GlobalCrypting.CALLAZA_m_DecryptDataG("G", callaza_a_SourceValue);
+                    string callaza_sSourceValue = base.CALLAZA_p_Items["CALLAZA_EPUSR"].CALLAZA_p_ValueConverted;
+                    base.CALLAZA_p_Items["CALLAZA_EPUSR"].CALLAZA_p_ValueConverted = this.CALLAZA_p_Bussiness.CALLAZA_p_GlobalCrypting.CALLAZA_m_DecryptDataG("G", callaza_sSourceValue);
+                    callaza_sSourceValue = base.CALLAZA_p_Items["CALLAZA_EPUSRS"].CALLAZA_p_ValueConverted;
+                    base.CALLAZA_p_Items["CALLAZA_EPUSRS"].CALLAZA_p_ValueConverted = this.CALLAZA_p_Bussiness.CALLAZA_p_GlobalCrypting.CALLAZA_m_DecryptDataG("G", callaza_sSourceValue);
+                    callaza_sSourceValue = base.CALLAZA_p_Items["CALLAZA_EHMAP"].CALLAZA_p_ValueConverted;
+                    base.CALLAZA_p_Items["CALLAZA_EHMAP"].CALLAZA_p_ValueConverted = this.CALLAZA_p_Bussiness.CALLAZA_p_GlobalCrypting.CALLAZA_m_DecryptDataG("G", callaza_sSourceValue);
+                    callaza_sSourceValue = base.CALLAZA_p_Items["CALLAZA_EHEDS"].CALLAZA_p_ValueConverted;
+                    base.CALLAZA_p_Items["CALLAZA_EHEDS"].CALLAZA_p_ValueConverted = this.CALLAZA_p_Bussiness.CALLAZA_p_GlobalCrypting.CALLAZA_m_DecryptDataG("G", callaza_sSourceValue);
                 }
                 if (!base.CALLAZA_p_SboForm.Selected)
                 {
@@ -1149,9 +1149,9 @@ namespace CALLAZA.EFAKTURY
                 // away from "A" clears the dependent fields.
                 this.callaza_i_bLoad = false;
             }
-            catch (Exception exception2)
+            catch (Exception exception)
             {
-                throw new Exception(base.CALLAZA_p_FormName + ".CALLAZA_m_LoadForm :: " + exception2.Message);
+                throw new Exception(base.CALLAZA_p_FormName + ".CALLAZA_m_LoadForm :: " + exception.Message);
             }
             finally
             {
@@ -1174,34 +1174,34 @@ namespace CALLAZA.EFAKTURY
         {
             try
             {
-                string str = "";
-                bool flag = false;
-                bool flag2 = false;
-                bool flag3 = false;
-                bool flag4 = false;
-                string str4 = "";
-                string str5 = "";
+                string callaza_sName = "";
+                bool callaza_bFoundM = false;
+                bool callaza_bFoundD = false;
+                bool callaza_bAddedM = false;
+                bool callaza_bAddedD = false;
+                string callaza_sErrMsgM = "";
+                string callaza_sErrMsgD = "";
                 ElectronicFileFormatsService businessService = (ElectronicFileFormatsService)this.callaza_i_clsAddOn.CALLAZA_p_SboCompany.GetCompanyService().GetBusinessService(ServiceTypes.ElectronicFileFormatsService);
                 ImportFileParam dataInterface = (ImportFileParam)businessService.GetDataInterface(0);
                 ElectronicFileFormatsParams electronicFileFormatList = businessService.GetElectronicFileFormatList();
-                string str6 = base.CALLAZA_p_Items["CALLAZA_ESPPM"].CALLAZA_p_Value;
-                string str7 = base.CALLAZA_p_Items["CALLAZA_ESPPD"].CALLAZA_p_Value;
-                // Because of the else-if, an entry whose name matches both fields sets only flag.
-                // When both fields hold the same name, the import for CALLAZA_ESPPD is therefore
-                // still attempted.
+                string callaza_sNameM = base.CALLAZA_p_Items["CALLAZA_ESPPM"].CALLAZA_p_Value;
+                string callaza_sNameD = base.CALLAZA_p_Items["CALLAZA_ESPPD"].CALLAZA_p_Value;
+                // Because of the else-if, an entry whose name matches both fields sets only
+                // callaza_bFoundM. When both fields hold the same name, the import for
+                // CALLAZA_ESPPD is therefore still attempted.
                 for (int i = 0; i < electronicFileFormatList.Count; i++)
                 {
-                    str = electronicFileFormatList.Item(i).Name;
-                    if (str == str6)
+                    callaza_sName = electronicFileFormatList.Item(i).Name;
+                    if (callaza_sName == callaza_sNameM)
                     {
-                        flag = true;
+                        callaza_bFoundM = true;
                     }
-                    else if (str == str7)
+                    else if (callaza_sName == callaza_sNameD)
                     {
-                        flag2 = true;
+                        callaza_bFoundD = true;
                     }
                 }
-                if (!flag)
+                if (!callaza_bFoundM)
                 {
                     dataInterface = (ImportFileParam)businessService.GetDataInterface(0);
                     try
@@ -1209,55 +1209,55 @@ namespace CALLAZA.EFAKTURY
                         dataInterface = (ImportFileParam)businessService.GetDataInterface(0);
                         // The file path is the templates directory plus the name plus ".SPP". For
                         // example, the name "Invoice" resolves to the templates directory followed
-                        // by "Invoice.SPP". A failure is kept in str4 instead of being thrown, so
-                        // the second format is still tried.
-                        dataInterface.FilePath = this.CALLAZA_p_AddOn.CALLAZA_p_TemplatesDirectoryPath + str6 + ".SPP";
+                        // by "Invoice.SPP". A failure is kept in callaza_sErrMsgM instead of being
+                        // thrown, so the second format is still tried.
+                        dataInterface.FilePath = this.CALLAZA_p_AddOn.CALLAZA_p_TemplatesDirectoryPath + callaza_sNameM + ".SPP";
                         businessService.AddElectronicFileFormat(dataInterface);
-                        flag3 = true;
+                        callaza_bAddedM = true;
                     }
                     catch (Exception exception)
                     {
-                        str4 = exception.Message;
+                        callaza_sErrMsgM = exception.Message;
                     }
                 }
-                if (!flag2)
+                if (!callaza_bFoundD)
                 {
                     dataInterface = (ImportFileParam)businessService.GetDataInterface(0);
                     try
                     {
                         dataInterface = (ImportFileParam)businessService.GetDataInterface(0);
-                        dataInterface.FilePath = this.CALLAZA_p_AddOn.CALLAZA_p_TemplatesDirectoryPath + str7 + ".SPP";
+                        dataInterface.FilePath = this.CALLAZA_p_AddOn.CALLAZA_p_TemplatesDirectoryPath + callaza_sNameD + ".SPP";
                         businessService.AddElectronicFileFormat(dataInterface);
-                        flag4 = true;
+                        callaza_bAddedD = true;
                     }
-                    catch (Exception exception2)
+                    catch (Exception exception)
                     {
-                        str5 = exception2.Message;
+                        callaza_sErrMsgD = exception.Message;
                     }
                 }
                 this.callaza_i_sErrMsg = "";
-                if (!flag || !flag2)
+                if (!callaza_bFoundM || !callaza_bFoundD)
                 {
                     // Message "_01" lists each imported name in quotes, with an empty part for a
                     // format that was not imported. When either import failed, message "_02"
                     // follows on a new line with each failing name and its exception text.
-                    if (flag3 | flag4)
+                    if (callaza_bAddedM | callaza_bAddedD)
                     {
                         this.callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, base.CALLAZA_p_FormName, "CALLAZA_m_MapovacieSubory_01");
-                        this.callaza_i_sErrMsg = this.callaza_i_sErrMsg.Replace("%par1%", (flag3 ? ("\"" + str6 + "\"") : "") + " " + (flag4 ? ("\"" + str7 + "\"") : ""));
+                        this.callaza_i_sErrMsg = this.callaza_i_sErrMsg.Replace("%par1%", (callaza_bAddedM ? ("\"" + callaza_sNameM + "\"") : "") + " " + (callaza_bAddedD ? ("\"" + callaza_sNameD + "\"") : ""));
                     }
-                    if ((str4 != "") || (str5 != ""))
+                    if ((callaza_sErrMsgM != "") || (callaza_sErrMsgD != ""))
                     {
                         this.callaza_i_sErrMsg = this.callaza_i_sErrMsg + ((this.callaza_i_sErrMsg.Length > 0) ? "\r\n" : "");
                         this.callaza_i_sErrMsg = this.callaza_i_sErrMsg + CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, base.CALLAZA_p_FormName, "CALLAZA_m_MapovacieSubory_02");
-                        this.callaza_i_sErrMsg = this.callaza_i_sErrMsg.Replace("%par1%", ((str4 != "") ? ("\"" + str6 + "\":" + str4) : "") + ((str4 != "") ? "\r\n" : "") + ((str5 != "") ? ("\"" + str7 + "\"" + str5) : ""));
+                        this.callaza_i_sErrMsg = this.callaza_i_sErrMsg.Replace("%par1%", ((callaza_sErrMsgM != "") ? ("\"" + callaza_sNameM + "\":" + callaza_sErrMsgM) : "") + ((callaza_sErrMsgM != "") ? "\r\n" : "") + ((callaza_sErrMsgD != "") ? ("\"" + callaza_sNameD + "\"" + callaza_sErrMsgD) : ""));
                     }
                     this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(this.callaza_i_sErrMsg, 1, this.CALLAZA_p_Bussiness.CALLAZA_p_MessageOK, "", "");
                 }
             }
-            catch (Exception exception3)
+            catch (Exception exception)
             {
-                this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(base.CALLAZA_p_FormName + ".CALLAZA_m_MapovacieSubory :: " + exception3.Message, 1, this.CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
+                this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(base.CALLAZA_p_FormName + ".CALLAZA_m_MapovacieSubory :: " + exception.Message, 1, this.CALLAZA_p_Bussiness.CALLAZA_p_MessageCancel, "", "");
             }
         }
 
@@ -1323,19 +1323,19 @@ namespace CALLAZA.EFAKTURY
         /// </summary>
         private void CALLAZA_m_ThreadSetFile()
         {
-            string str = string.Empty;
+            string callaza_sFileName = string.Empty;
             try
             {
                 this.callaza_i_bThread = true;
-                string itemUID = this.callaza_i_sItemUID;
-                str = this.CALLAZA_p_AddOn.CALLAZA_m_OpenFileDialog(this.CALLAZA_p_AddOn.CALLAZA_p_TemplatesDirectoryPath, CALLAZA_Lang.CALLAZA_m_GetErrMsgBusiness(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "FileDialog", "CALLAZA_m_ThreadSetFile_01") + ".SPP", "SPP");
-                if (str.Length > 0)
+                string callaza_sItemUID = this.callaza_i_sItemUID;
+                callaza_sFileName = this.CALLAZA_p_AddOn.CALLAZA_m_OpenFileDialog(this.CALLAZA_p_AddOn.CALLAZA_p_TemplatesDirectoryPath, CALLAZA_Lang.CALLAZA_m_GetErrMsgBusiness(this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode, "FileDialog", "CALLAZA_m_ThreadSetFile_01") + ".SPP", "SPP");
+                if (callaza_sFileName.Length > 0)
                 {
-                    str = str.Substring(str.LastIndexOf('\\') + 1);
+                    callaza_sFileName = callaza_sFileName.Substring(callaza_sFileName.LastIndexOf('\\') + 1);
                     // A name without a dot makes LastIndexOf return -1, so Substring throws. That
                     // error ends in the message box below.
-                    str = str.Substring(0, str.LastIndexOf('.'));
-                    this.CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(base.CALLAZA_p_SboForm, itemUID.Replace("CALLAZA_B", "CALLAZA_E"), str);
+                    callaza_sFileName = callaza_sFileName.Substring(0, callaza_sFileName.LastIndexOf('.'));
+                    this.CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(base.CALLAZA_p_SboForm, callaza_sItemUID.Replace("CALLAZA_B", "CALLAZA_E"), callaza_sFileName);
                 }
             }
             catch (Exception exception)
@@ -1359,11 +1359,11 @@ namespace CALLAZA.EFAKTURY
             try
             {
                 this.callaza_i_bThread = true;
-                string itemUID = this.callaza_i_sItemUID;
-                string str = this.CALLAZA_p_AddOn.CALLAZA_m_FolderBrowserDialog(Environment.SpecialFolder.Desktop, base.CALLAZA_p_Items[itemUID.Replace("CALLAZA_B", "CALLAZA_L")].CALLAZA_p_SboStaticText.Caption);
-                if (str != "")
+                string callaza_sItemUID = this.callaza_i_sItemUID;
+                string callaza_sPath = this.CALLAZA_p_AddOn.CALLAZA_m_FolderBrowserDialog(Environment.SpecialFolder.Desktop, base.CALLAZA_p_Items[callaza_sItemUID.Replace("CALLAZA_B", "CALLAZA_L")].CALLAZA_p_SboStaticText.Caption);
+                if (callaza_sPath != "")
                 {
-                    this.CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(base.CALLAZA_p_SboForm, itemUID.Replace("CALLAZA_B", "CALLAZA_E"), str);
+                    this.CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(base.CALLAZA_p_SboForm, callaza_sItemUID.Replace("CALLAZA_B", "CALLAZA_E"), callaza_sPath);
                 }
             }
             catch (Exception exception)
