@@ -85,8 +85,7 @@ namespace CALLAZA.EFAKTURY
             {
                 // The parent is matched by its full type name, so only an exact CALLAZA_FDEFNAS is
                 // kept; any other parent leaves _clsFDEFNAS null.
-                string temp = this.CALLAZA_p_ParentObject.GetType().FullName;
-                if      (temp == "CALLAZA.EFAKTURY.CALLAZA_FDEFNAS") { this._clsFDEFNAS = (CALLAZA_FDEFNAS)this.CALLAZA_p_ParentObject; }
+                if (this.CALLAZA_p_ParentObject.GetType().FullName == "CALLAZA.EFAKTURY.CALLAZA_FDEFNAS") { this._clsFDEFNAS = (CALLAZA_FDEFNAS)this.CALLAZA_p_ParentObject; }
             }
 
 
@@ -209,12 +208,11 @@ namespace CALLAZA.EFAKTURY
 
             try
             {
-                string callaza_Po = pVal.ItemUID;
                 // Item 1 in update mode saves the row first. A false result from
                 // CALLAZA_m_AktualizujPostara cancels the event, so neither the base handler nor
                 // SAP's own action for the button runs. An exception is shown and cancels the
                 // event as well.
-                if (callaza_Po == "1" && pVal.FormMode == (int)BoFormMode.fm_UPDATE_MODE) BubbleEvent = CALLAZA_m_AktualizujPostara();
+                if (pVal.ItemUID == "1" && pVal.FormMode == (int)BoFormMode.fm_UPDATE_MODE) BubbleEvent = CALLAZA_m_AktualizujPostara();
             }
             catch (Exception ex)
             {
@@ -318,27 +316,27 @@ namespace CALLAZA.EFAKTURY
                 {
                     // Starts empty; the record creation returns the new primary key through the
                     // ref argument.
-                    string callaza_i_sPrimaryKeyValue = "";
+                    string callaza_sPrimaryKeyValue = "";
                     // ak neexistuje, musi zalozit novu
                     CALLAZA_p_AdditiveValues.Clear();
                     CALLAZA_p_AdditiveValues.CALLAZA_m_Add("S_CALLAZA_KODP", callaza_i_sUserTableName, "U_CALLAZA_KODP", callaza_sKodP);
                     // New rows start with U_CALLAZA_SIFR set to Y, beside the code taken from the
                     // parent.
                     CALLAZA_p_AdditiveValues.CALLAZA_m_Add("S_CALLAZA_SIFR", callaza_i_sUserTableName, "U_CALLAZA_SIFR", "Y");
-                    CALLAZA_RecordResult callaza_i_clsRecordResult = this.CALLAZA_p_FormDataProcess.CALLAZA_m_RecordEstablish(callaza_i_sUserTableName, ref callaza_i_sPrimaryKeyValue, null, CALLAZA_p_AdditiveValues);
+                    CALLAZA_RecordResult callaza_clsRecordResult = this.CALLAZA_p_FormDataProcess.CALLAZA_m_RecordEstablish(callaza_i_sUserTableName, ref callaza_sPrimaryKeyValue, null, CALLAZA_p_AdditiveValues);
 
-                    if (!callaza_i_clsRecordResult.CALLAZA_p_IsError)
+                    if (!callaza_clsRecordResult.CALLAZA_p_IsError)
                     {
                         // The new key goes into the primary key item before the refresh, so the
                         // data supply reloads this row into the items. Only after that are the
                         // type fields filled from the parent.
-                        CALLAZA_p_PrimaryKeyItem.CALLAZA_p_ValueConverted = callaza_i_sPrimaryKeyValue;
+                        CALLAZA_p_PrimaryKeyItem.CALLAZA_p_ValueConverted = callaza_sPrimaryKeyValue;
                         CALLAZA_p_FormDataSupply.CALLAZA_m_RefreshDataSupply();
                         CALLAZA_p_FormDataSupply.CALLAZA_m_RefreshItemsValues();
                         CALLAZA_m_LoadAktivacia();
                     }
                     else
-                        CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_clsRecordResult.CALLAZA_p_ErrorDescription, 1, "", "", "");
+                        CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_clsRecordResult.CALLAZA_p_ErrorDescription, 1, "", "", "");
                 }
                 else
                 {
@@ -426,7 +424,7 @@ namespace CALLAZA.EFAKTURY
 
                     string heslo = CALLAZA_p_Items["CALLAZA_EPWD"].CALLAZA_p_ValueConverted;
 
-                    CALLAZA_RecordResult callaza_i_clsRecordResult;
+                    CALLAZA_RecordResult callaza_clsRecordResult;
                     // The password is encrypted only when the flag is Y and the password is not
                     // empty. Otherwise it is written as typed, even when empty.
                     if (CALLAZA_p_Items["CALLAZA_HSIFR"].CALLAZA_p_ValueConverted == "Y" && heslo != "")
@@ -459,12 +457,12 @@ namespace CALLAZA.EFAKTURY
               
                     // Updates the row by primary key with the changed items plus the additive
                     // values collected above.
-                    callaza_i_clsRecordResult = CALLAZA_p_FormDataProcess.CALLAZA_m_RecordUpdate(callaza_i_sUserTableName, this.CALLAZA_p_PrimaryKeyItem.CALLAZA_p_ValueConverted, this.CALLAZA_p_ItemsChanged, CALLAZA_p_AdditiveValues);
-                    callaza_bSuccess = !callaza_i_clsRecordResult.CALLAZA_p_IsError;
+                    callaza_clsRecordResult = CALLAZA_p_FormDataProcess.CALLAZA_m_RecordUpdate(callaza_i_sUserTableName, this.CALLAZA_p_PrimaryKeyItem.CALLAZA_p_ValueConverted, this.CALLAZA_p_ItemsChanged, CALLAZA_p_AdditiveValues);
+                    callaza_bSuccess = !callaza_clsRecordResult.CALLAZA_p_IsError;
 
                     if (!callaza_bSuccess)
                     {
-                        CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_clsRecordResult.CALLAZA_p_ErrorDescription, 1, "", "", "");
+                        CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_clsRecordResult.CALLAZA_p_ErrorDescription, 1, "", "", "");
                     }
 
                     // The data supply and items are reloaded whether the update succeeded or not.

@@ -149,8 +149,7 @@ namespace CALLAZA.AB1A
 						// The yes/no enum becomes Boolean.TrueString or Boolean.FalseString
 						// ("True"/"False"), so callers can parse the result with bool.Parse.
 						case "DisplayCurrencyontheRight":
-							SAPbobsCOM.BoYesNoEnum returnValue = callaza_l_oResult.DisplayCurrencyontheRight;
-							if (returnValue == SAPbobsCOM.BoYesNoEnum.tYES)
+							if (callaza_l_oResult.DisplayCurrencyontheRight == SAPbobsCOM.BoYesNoEnum.tYES)
 							{
 								callaza_a_sValue = Boolean.TrueString;
 							}
