@@ -4,4 +4,4 @@ set -e
 cd "$(dirname "$0")/.."
 mariadb -e "DROP DATABASE IF EXISTS CALLAZA_TEST; CREATE DATABASE CALLAZA_TEST; CREATE USER IF NOT EXISTS 'callaza'@'localhost' IDENTIFIED BY 'callaza'; GRANT ALL ON *.* TO 'callaza'@'localhost' WITH GRANT OPTION;"
 mariadb CALLAZA_TEST < stubs/host_schema.sql
-if [ -f 001_CALLAZAEFAKTURY/data/schema.sql ]; then mariadb CALLAZA_TEST < 001_CALLAZAEFAKTURY/data/schema.sql; fi
+mariadb CALLAZA_TEST < CALLAZAEFAKTURY/data/schema.sql
